@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public enum AudioPickSubItemMode {
+	Disabled,
+					Random,
+				RandomNotSameTwice,
+										Sequence,
+						SequenceWithRandomStart,
+									AllSimultaneously,
+								TwoSimultaneously,
+		StartLoopSequenceWithFirst,
+				RandomNotSameTwiceOddsEvens,
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace EvnoVia {
+
+	public enum AnimatedPanelState {
+
+		Hidden,
+		Showing,
+		Shown,
+		Hiding
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace EvnoVia {
+	public enum EmotionalCheckInPhase {
+		NotStarted,
+		Welcome,
+		ChooseWords,
+		OkaynessSlider,
+		Summary
+	}
+}

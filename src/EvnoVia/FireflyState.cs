@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace EvnoVia {
+	public enum FireflyState {
+
+		Flying, 
+		Caught,
+		Hovering,
+		FlyingAway,
+		Inactive
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace EvnoVia {
+	public enum GameHudMode {
+
+		Normal,
+		Map,
+		Candle,
+		Notebook,
+		QuestLog
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace EvnoVia {
+	public interface IStateMachineListener {
+
+		void OnStateExit();
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace EvnoVia {
+
+	public enum LocationType {
+
+		None,
+		Cave,
+		GuideHut,
+		Pool
+	}
+}

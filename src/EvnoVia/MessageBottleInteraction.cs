@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace EvnoVia
+{
+    public class MessageBottleInteraction : Interaction
+    {
+        [SerializeField] public MessageBottle _Bottle;
+
+        public override void Activate()
+        {
+            base.Activate();
+
+            if (StoryManager.Instance.Inventory.Contains(ItemType.FishingRod) == true)
+            {
+                _Bottle.Catch();
+                SetInteractionEnabled(false);
+            }
+            else
+            {
+                StoryManager.Instance.StartConversation("Missing Gadget: FishingRod");
+            }
+        }
+    }
+}

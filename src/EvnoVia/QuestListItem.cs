@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace EvnoVia
+{
+    public class QuestListItem : MonoBehaviour
+    {
+        [SerializeField] public Text _titleText;
+        [SerializeField] public Text _completeText;
+
+        public void Init(QuestPath questPath, int questIndex, bool questActive)
+        {
+            bool isRowA = questPath == QuestPath.C;
+            string questTitle = isRowA ? ApplicationManager.Instance.AliveQuestIndexDAO.QuestList[questIndex] : ApplicationManager.Instance.DeadQuestIndexDAO.QuestList[questIndex];
+
+            _titleText.text = questTitle.Replace("$lovedone", StoryManager.DAO.variables["$lovedone"]);
+            _completeText.gameObject.SetActive(!questActive);
+        }
+    }
+}

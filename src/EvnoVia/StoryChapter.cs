@@ -1,0 +1,14 @@
+namespace EvnoVia
+{
+	
+	public enum StoryChapter
+	{
+		ThePerson,
+		TheHeartOfTheStory,
+		TheChallenge,
+		Helpers,
+		SpecialObject,
+		TheLesson,
+		Unsaid
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace EvnoVia {
+	public enum TouchState {
+
+		None,
+		Began,
+		Held,
+		Ended
+	}
+}

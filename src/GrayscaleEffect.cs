@@ -1,0 +1,20 @@
+/*
+ * Copies the ramp texture and offset onto the shared shader material every frame, then draws the
+ * camera image through it.
+ */
+using UnityEngine;
+
+[ExecuteInEditMode]
+[AddComponentMenu("Image Effects/Color Adjustments/Grayscale")]
+public class GrayscaleEffect : ImageEffectBase {
+	public Texture  textureRamp;
+	public float    rampOffset;
+
+	// Called by camera to apply image effect
+	void OnRenderImage (RenderTexture source, RenderTexture destination) {
+		material.SetTexture("_RampTex", textureRamp);
+		material.SetFloat("_RampOffset", rampOffset);
+
+		Graphics.Blit (source, destination, material);
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+interface ISingletonMonoBehaviour {
+	bool isSingletonObject { get; }
+}
