@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Camera image effect, also active in edit mode, that copies each rendered frame to the
 /// destination through the inherited material, with textureRamp bound as _RampTex.

@@ -1,9 +1,10 @@
 /*
- * Keeps a global event table, keyed by string, of callbacks that take three arguments. Each key
- * holds one combined multicast delegate. AddListener appends a handler, RemoveListener detaches it
- * and drops the key once nothing remains, and Invoke calls every handler in the order they were
- * added. Each closed generic type has its own table, so handlers added with one set of argument
- * types are not reached by Invoke with another.
+ * Keeps a global event table, keyed by string, of callbacks that take no, two or three arguments
+ * (Messenger, Messenger<T, U>, Messenger<T, U, W>). Each key holds one combined multicast delegate.
+ * AddListener appends a handler, RemoveListener detaches it and drops the key once nothing remains,
+ * and Invoke calls every handler in the order they were added. Each class and closed generic type
+ * has its own table, so handlers added with one set of argument types are not reached by Invoke
+ * with another.
  */
 using System.Collections.Generic;
 
@@ -47,6 +48,90 @@ public static class Messenger<T, U, W>
         if (eventTable.TryGetValue(eventType, out var Delegate) && Delegate is Callback<T, U, W> callback)
         {
             callback(arg1, arg2, arg3);
+        }
+    }
+
+    private static Dictionary<string, System.Delegate> eventTable = new Dictionary<string, System.Delegate>();
+}
+
+public static class Messenger
+{
+    public static void AddListener(string eventType, Callback handler)
+    {
+        lock (eventTable)
+        {
+            if (!eventTable.ContainsKey(eventType))
+            {
+                eventTable.Add(eventType, null);
+            }
+
+            eventTable[eventType] = (Callback)eventTable[eventType] + handler;
+        }
+    }
+
+    public static void RemoveListener(string eventType, Callback handler)
+    {
+        lock (eventTable)
+        {
+            if (eventTable.ContainsKey(eventType))
+            {
+                eventTable[eventType] = (Callback)eventTable[eventType] - handler;
+
+                if (eventTable[eventType] == null)
+                {
+                    eventTable.Remove(eventType);
+                }
+            }
+        }
+    }
+
+    public static void Invoke(string eventType)
+    {
+        if (eventTable.TryGetValue(eventType, out var Delegate) && Delegate is Callback callback)
+        {
+            callback();
+        }
+    }
+
+    private static Dictionary<string, System.Delegate> eventTable = new Dictionary<string, System.Delegate>();
+}
+
+public static class Messenger<T, U>
+{
+    public static void AddListener(string eventType, Callback<T, U> handler)
+    {
+        lock (eventTable)
+        {
+            if (!eventTable.ContainsKey(eventType))
+            {
+                eventTable.Add(eventType, null);
+            }
+
+            eventTable[eventType] = (Callback<T, U>)eventTable[eventType] + handler;
+        }
+    }
+
+    public static void RemoveListener(string eventType, Callback<T, U> handler)
+    {
+        lock (eventTable)
+        {
+            if (eventTable.ContainsKey(eventType))
+            {
+                eventTable[eventType] = (Callback<T, U>)eventTable[eventType] - handler;
+
+                if (eventTable[eventType] == null)
+                {
+                    eventTable.Remove(eventType);
+                }
+            }
+        }
+    }
+
+    public static void Invoke(string eventType, T arg1, U arg2)
+    {
+        if (eventTable.TryGetValue(eventType, out var Delegate) && Delegate is Callback<T, U> callback)
+        {
+            callback(arg1, arg2);
         }
     }
 

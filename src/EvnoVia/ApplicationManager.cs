@@ -29,6 +29,8 @@ namespace EvnoVia
         public string _storiesPath = "stories";
         [SerializeField]
         public string _emotionsPath = "emotions";
+        [SerializeField]
+        public string _notificationsPath = "notifications";
 
         private GameConfigDAO m_gameConfigDAO = new GameConfigDAO();
         public GameConfigDAO GameConfigDAO
@@ -61,6 +63,9 @@ namespace EvnoVia
         private EmotionsDAO m_emotionsDAO = new EmotionsDAO();
         public EmotionsDAO EmotionsDAO { get { return m_emotionsDAO; } }
 
+        private NotificationDAO m_notificationDAO = new NotificationDAO();
+        public NotificationDAO NotificationDAO { get { return m_notificationDAO; } }
+
 
 
         protected void Awake()
@@ -80,6 +85,7 @@ namespace EvnoVia
                 m_messageBottleDAO.Parse(_bottlesPath);
                 m_storyDAO.Parse(_storiesPath);
                 m_emotionsDAO.Parse(_emotionsPath);
+                m_notificationDAO.Parse(_notificationsPath);
             }
         }
 

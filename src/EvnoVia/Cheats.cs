@@ -69,6 +69,14 @@ namespace EvnoVia
 			}
 		}
 
+		public static bool ForceDebugNotifications
+		{
+			get
+			{
+				return IsCheatEnabled("idnot") || ForceAllCheats;
+			}
+		}
+
 		public static bool IsCheatEnabled(string cheatCode)
 		{
 			return StoryManager.DAO.isIntroComplete // Don't enable cheats before the name is given

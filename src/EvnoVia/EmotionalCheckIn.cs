@@ -403,7 +403,7 @@ namespace EvnoVia
 			Vector2 XpGlyphPos = Vector3.Lerp(corners[0], corners[2], 0.5f);
 			Singleton<XpRewardFactory>.Instance.Create(
 				Singleton<ApplicationManager>.Instance.GameConfigDAO.Xp.Rewards.emotionalCheckIn,
-				position: XpGlyphPos);
+				screenPosition: XpGlyphPos);
 		}
 		#endregion
 	}

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using PlayerSessionDAO;
+using static EvnoVia.PlayerSessionDAO;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UTNotifications;

@@ -1,5 +1,5 @@
 /*
- * Keeps all player progress in memory as six sub-objects and moves it to and from an AES-encrypted
+ * Keeps all player progress in memory as seven sub-objects and moves it to and from an AES-encrypted
  * player.dat under Application.persistentDataPath. Load decrypts and deserializes the file, then
  * takes over each sub-object from the parsed copy. When no file exists, Load first writes the
  * playerSessionTemplate text asset encrypted and then loads again. Save serializes this whole
@@ -12,7 +12,7 @@ namespace EvnoVia
     using System.Collections.Generic;
     using System.IO;
 
-    using EvnoVia.Utils;
+    using Utils;
 
     using Newtonsoft.Json;
 
@@ -33,6 +33,7 @@ namespace EvnoVia
         public QuestDAO Quest { get; private set; }
         public MapDAO Map { get; private set; }
         public EmotionalCheckInDAO EmotionalCheckIn { get; private set; }
+        public NotificationsDAO Notifications { get; private set; }
 
         #endregion
 
@@ -45,6 +46,7 @@ namespace EvnoVia
             Quest = new QuestDAO();
             Map = new MapDAO();
             EmotionalCheckIn = new EmotionalCheckInDAO();
+            Notifications = new NotificationsDAO();
         }
 
         public void Load()
@@ -67,6 +69,7 @@ namespace EvnoVia
                 Quest = player.Quest;
                 Map = player.Map;
                 EmotionalCheckIn = player.EmotionalCheckIn;
+                Notifications = player.Notifications;
             }
             else
             {
@@ -237,6 +240,12 @@ namespace EvnoVia
             /// </summary>
             public DateTime lastCheckIn = DateTime.MinValue;
             public List<EmotionalCheckInResult> checkInHistory = new List<EmotionalCheckInResult>();
+        }
+
+        public class NotificationsDAO
+        {
+            // Notification code currently scheduled, by profile
+            public Dictionary<string, string> CurrentlySet = new Dictionary<string, string>();
         }
         #endregion
     }

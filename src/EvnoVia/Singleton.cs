@@ -8,7 +8,7 @@ namespace EvnoVia {
 	public class Singleton<T> : MonoBehaviour where T : Singleton<T> {
 		public static T Instance { get; private set; }
 
-		protected void Awake( ) {
+		protected virtual void Awake( ) {
 			RegisterSingleton();
 		}
 

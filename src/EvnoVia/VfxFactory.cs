@@ -31,7 +31,7 @@ namespace EvnoVia {
 		/// </summary>
 		static Dictionary<vfx_id_type, GameObject> m_vfxInfoLibrary = new Dictionary<vfx_id_type, GameObject>();
 
-		public static void CreateVfx( vfx_id_type vfxId, Vector3 position, Transform parent ) {
+		public static void CreateVfx( vfx_id_type vfxId, Vector3 position, Transform parent = null ) {
 			// An id with no registered prefab throws KeyNotFoundException.
 			GameObject vfxGo = Instantiate( m_vfxInfoLibrary[vfxId] );
 			if ( parent != null ) {

@@ -13,8 +13,8 @@ namespace Utils
 {
     public static class AesCryptoUtils
     {
-        private static string m_aesKey = "REPLACE_WITH_BASE64_AES_KEY";
-        private static string m_aesIV = "REPLACE_WITH_BASE64_AES_IV";
+        private static string m_aesKey = "zL1utWBXUCzYFdX+cPnIO0El31nX79bARaCmx0SMHpM=";
+        private static string m_aesIV = "gu9v8musqlp8pLQ6gQJFdQ==";
 
         public static byte[] EncryptStringToBytes_Aes(string plainText)
         {

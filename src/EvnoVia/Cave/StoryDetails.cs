@@ -7,7 +7,6 @@
  */
 namespace EvnoVia.Cave
 {
-    using EvnoVia.Audio;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine (part B): the host's input, screen and layer calls on EngineHost, and the
+// per-frame input and per-fixed-step trigger work that part A's frame loop calls.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static partial class EngineHost
+    {
+        static readonly List<KeyCode> s_PendingKeys = new List<KeyCode>();
+
+        public static void ScreenSize(int width, int height) { Screen.s_Width = width; Screen.s_Height = height; }
+
+        // Touches in screen pixels (origin bottom left). A finger is Began on the next frame, then Moved or
+        // Stationary; after TouchUp it is Ended on the next frame, then gone. Finger 0 is also the mouse.
+        public static void TouchDown(int fingerId, Vector2 position)
+        {
+            Input.Fingers.RemoveAll(f => f.Id == fingerId);
+            Input.Fingers.Add(new Input.Finger { Id = fingerId, Pos = position, FramePos = position });
+        }
+        public static void TouchMove(int fingerId, Vector2 position) { foreach (var f in Input.Fingers) if (f.Id == fingerId && !f.Up) f.Pos = position; }
+        public static void TouchUp(int fingerId) { foreach (var f in Input.Fingers) if (f.Id == fingerId) f.Up = true; }
+
+        // A key press: on the next frame Input.GetKeyDown and Event.current (KeyDown), on the one after KeyUp.
+        public static void KeyDown(KeyCode key) { s_PendingKeys.Add(key); }
+
+        // Names a layer for LayerMask.NameToLayer/GetMask/LayerToName (Unity's built-in names are already there).
+        public static void DefineLayer(int layer, string name) { LayerMask.Names[layer] = name; }
+
+        // For a fresh world: forgets touches, keys, trigger contacts and recorded blits; image effects supported again.
+        public static void ResetInput()
+        {
+            Input.Fingers.Clear(); Input.s_Touches = new Touch[0]; Input.KeysDown.Clear(); Input.KeysUp.Clear();
+            s_PendingKeys.Clear(); Event.current = new Event();
+            Physics.ForgetContacts(); Graphics.Blits.Clear(); SystemInfo.supportsImageEffects = true;
+        }
+
+        static partial void InputBeginFrame()
+        {
+            Input.BeginFrame(Time.unscaledDeltaTime);
+            Input.KeysUp.Clear(); Input.KeysUp.UnionWith(Input.KeysDown);
+            Input.KeysDown.Clear(); Input.KeysDown.UnionWith(s_PendingKeys);
+            Event.current = s_PendingKeys.Count > 0 ? new Event(EventType.KeyDown, s_PendingKeys[0])
+                : Input.KeysUp.Count > 0 ? new Event(EventType.KeyUp, new List<KeyCode>(Input.KeysUp)[0]) : new Event();
+            s_PendingKeys.Clear();
+            RemoteSettings.FrameTick();
+        }
+
+        static partial void PhysicsStep() { Physics.StepTriggers(); }
+    }
+}
