@@ -79,6 +79,7 @@ namespace UnityEngine
 
 		#region Components
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		static readonly HashSet<Type> s_Adding = new HashSet<Type>();
 		public Component AddComponent(Type type)
 		{
 			if (typeof(Transform).IsAssignableFrom(type))
@@ -86,9 +87,11 @@ namespace UnityEngine
 				if (type == typeof(RectTransform) && !(m_Transform is RectTransform)) ReplaceTransform();
 				return m_Transform;
 			}
+			s_Adding.Add(type); // types that require each other are added once
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+					if (req != null && !s_Adding.Contains(req) && GetComponent(req) == null) AddComponent(req);
+			s_Adding.Remove(type);
 			var c = (Component)CreateInstance(type);
 			AttachComponent(c);
 			EngineHost.RefreshComponent(c);
@@ -137,16 +140,17 @@ namespace UnityEngine
 			Collect(list, includeInactive, false);
 			return list.ToArray();
 		}
-		void Collect<T>(List<T> list, bool includeInactive, bool firstOnly)
+		// The object called on is always searched; below it, inactive (activeSelf false) children are skipped.
+		void Collect<T>(List<T> list, bool includeInactive, bool firstOnly, bool root = true)
 		{
-			if (!includeInactive && !activeInHierarchy) return;
+			if (!includeInactive && !root && !m_ActiveSelf) return;
 			foreach (Component c in m_Components)
 			{
 				if (c is T t && !c.m_Destroyed) { list.Add(t); if (firstOnly) return; }
 			}
 			foreach (Transform child in m_Transform.m_Children)
 			{
-				child.m_GameObject.Collect(list, includeInactive, firstOnly);
+				child.m_GameObject.Collect(list, includeInactive, firstOnly, false);
 				if (firstOnly && list.Count > 0) return;
 			}
 		}

@@ -1,0 +1,78 @@
+// Stand-in for the outside notifications package UTNotifications, written from its caller here
+// (NotificationManager). The phone's notification centre is kept in memory (it outlives an app run) and
+// prints what is scheduled or cancelled. The host names the notification that launched the app in
+// Manager.LaunchNotification before start; Initialize then raises OnInitialized and OnNotificationClicked.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UTNotifications
+{
+    public class ReceivedNotification
+    {
+        public readonly string title, text, notificationProfile;
+        public readonly int id;
+        public readonly IDictionary<string, string> userData;
+
+        public ReceivedNotification(string title, string text, int id, IDictionary<string, string> userData, string notificationProfile)
+        {
+            this.title = title; this.text = text; this.id = id; this.userData = userData; this.notificationProfile = notificationProfile;
+        }
+    }
+
+    public class Manager : MonoBehaviour
+    {
+        private static Manager s_Instance;
+        private static readonly Dictionary<int, ReceivedNotification> s_Scheduled = new Dictionary<int, ReceivedNotification>();
+        private static bool s_Enabled = true;
+
+        /// <summary>Host: the notification the player tapped to start the app (used once).</summary>
+        public static ReceivedNotification LaunchNotification { get; set; }
+        /// <summary>Host: what the phone holds, by id.</summary>
+        public static IDictionary<int, ReceivedNotification> Scheduled => s_Scheduled;
+
+        public event Action OnInitialized;
+        public event Action<ReceivedNotification> OnNotificationClicked;
+
+        /// <summary>The app's link to the phone, made on first use and kept across scenes.</summary>
+        public static Manager Instance
+        {
+            get
+            {
+                if (s_Instance == null)
+                {
+                    var go = new GameObject("UTNotificationsManager");
+                    DontDestroyOnLoad(go);
+                    s_Instance = go.AddComponent<Manager>();
+                }
+                return s_Instance;
+            }
+        }
+
+        public bool Initialize()
+        {
+            OnInitialized?.Invoke();
+            var launch = LaunchNotification;
+            LaunchNotification = null;
+            if (launch != null) OnNotificationClicked?.Invoke(launch);
+            return true;
+        }
+
+        public bool NotificationsAllowed() => true;
+        public bool NotificationsEnabled() => s_Enabled;
+        public void SetNotificationsEnabled(bool enabled) => s_Enabled = enabled;
+
+        public void ScheduleNotificationRepeating(int triggerInSeconds, int intervalSeconds, string title, string text, int id,
+            IDictionary<string, string> userData, string notificationProfile)
+        {
+            s_Scheduled[id] = new ReceivedNotification(title, text, id, userData, notificationProfile);
+            Console.WriteLine("Notification: scheduled id=" + id + " first=" + triggerInSeconds + "s every=" + intervalSeconds + "s title=" + title);
+        }
+
+        public void CancelNotification(int id)
+        {
+            s_Scheduled.Remove(id);
+            Console.WriteLine("Notification: cancelled id=" + id);
+        }
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for Unity's Canvas and CanvasGroup (UnityEngine namespace), written from the scripts' calls,
+// plus the screen rectangle of a RectTransform that the UI raycast and drags use. Nothing is drawn.
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
+        public Camera worldCamera;
+        public float scaleFactor = 1f;
+
+        public bool isRootCanvas => transform.parent == null || UIGeometry.CanvasOf(transform.parent) == null;
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (var c = this; c != null; c = c.transform.parent != null ? UIGeometry.CanvasOf(c.transform.parent) : null) root = c;
+                return root;
+            }
+        }
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+
+    internal static class UIGeometry
+    {
+        /// <summary>The nearest enabled Canvas from t up its parents.</summary>
+        public static Canvas CanvasOf(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                var c = t.GetComponent<Canvas>();
+                if (c != null && c.enabled) return c;
+            }
+            return null;
+        }
+
+        /// <summary>The screen rectangle of the RectTransform's world corners: pixels for an overlay
+        /// canvas, projected through the canvas camera otherwise.</summary>
+        public static Rect ScreenRect(RectTransform rt)
+        {
+            var corners = new Vector3[4];
+            rt.GetWorldCorners(corners);
+            var canvas = CanvasOf(rt);
+            var root = canvas != null ? canvas.rootCanvas : null;
+            Camera cam = null;
+            if (root != null && root.renderMode != RenderMode.ScreenSpaceOverlay)
+                cam = root.worldCamera != null ? root.worldCamera : root.renderMode == RenderMode.WorldSpace ? Camera.main : null;
+            float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
+            foreach (var w in corners)
+            {
+                var p = cam != null ? cam.WorldToScreenPoint(w) : w;
+                x0 = Mathf.Min(x0, p.x); y0 = Mathf.Min(y0, p.y); x1 = Mathf.Max(x1, p.x); y1 = Mathf.Max(y1, p.y);
+            }
+            return new Rect(x0, y0, x1 - x0, y1 - y0);
+        }
+
+        public static float ScaleFactor(Transform t)
+        {
+            var c = CanvasOf(t);
+            return c != null && c.rootCanvas.scaleFactor > 0f ? c.rootCanvas.scaleFactor : 1f;
+        }
+    }
+}

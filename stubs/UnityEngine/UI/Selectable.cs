@@ -1,0 +1,215 @@
+// Stand-in for Unity's UI controls (Selectable, Button, Toggle, ToggleGroup, Slider, InputField),
+// written from the scripts' calls. A host presses a control as a pointer would: OnPointerClick,
+// OnPointerDown/OnDrag (Slider), or sets isOn/value/text.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
+    {
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private Graphic m_TargetGraphic;
+
+        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
+        public bool interactable
+        {
+            get => m_Interactable;
+            set
+            {
+                m_Interactable = value;
+                var es = EventSystem.current;
+                if (!value && es != null && es.currentSelectedGameObject == gameObject) es.SetSelectedGameObject(null);
+            }
+        }
+
+        protected override void Awake() { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
+
+        /// <summary>interactable, and no enabled CanvasGroup above says otherwise.</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var g in t.GetComponents<CanvasGroup>())
+                    if (g.enabled && !g.interactable) return false;
+            return true;
+        }
+
+        public virtual void Select()
+        {
+            var es = EventSystem.current;
+            if (es != null && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
+            if (IsActive() && IsInteractable()) onClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public enum ToggleTransition { None, Fade }
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+
+        public ToggleTransition toggleTransition = ToggleTransition.Fade;
+        public Graphic graphic;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        [SerializeField] private ToggleGroup m_Group;
+        [SerializeField] private bool m_IsOn;
+
+        public ToggleGroup group { get => m_Group; set { SetToggleGroup(value, true); PlayEffect(true); } }
+        public bool isOn { get => m_IsOn; set => Set(value, true); }
+        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+
+        protected override void OnEnable() { base.OnEnable(); SetToggleGroup(m_Group, false); PlayEffect(true); }
+        protected override void OnDisable() { SetToggleGroup(null, false); base.OnDisable(); }
+
+        private void SetToggleGroup(ToggleGroup newGroup, bool setMember)
+        {
+            if (m_Group != null) m_Group.Unregister(this);
+            if (setMember) m_Group = newGroup;
+            if (newGroup != null && IsActive())
+            {
+                newGroup.Register(this);
+                if (m_IsOn) newGroup.NotifyToggleOn(this);
+            }
+        }
+
+        private void Set(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value) return;
+            m_IsOn = value;
+            // In an active group turning one on turns the others off; without allowSwitchOff the last stays on.
+            if (m_Group != null && m_Group.IsActive() && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+            {
+                m_IsOn = true;
+                m_Group.NotifyToggleOn(this, sendCallback);
+            }
+            PlayEffect(toggleTransition == ToggleTransition.None);
+            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+        }
+
+        private void PlayEffect(bool instant)
+        {
+            if (graphic != null) graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, instant ? 0f : 0.1f, true);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
+            if (IsActive() && IsInteractable()) isOn = !isOn;
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        [SerializeField] private bool m_AllowSwitchOff;
+        [NonSerialized] private List<Toggle> m_Toggles;
+
+        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
+        private List<Toggle> Toggles => m_Toggles ?? (m_Toggles = new List<Toggle>());
+
+        internal void Register(Toggle toggle) { if (!Toggles.Contains(toggle)) Toggles.Add(toggle); }
+        internal void Unregister(Toggle toggle) => Toggles.Remove(toggle);
+        public bool AnyTogglesOn() => Toggles.Exists(t => t.isOn);
+
+        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        {
+            foreach (var t in Toggles.ToArray())
+                if (t != toggle) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
+        }
+    }
+
+    public class Slider : Selectable, IDragHandler
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] private float m_MinValue;
+        [SerializeField] private float m_MaxValue = 1f;
+        [SerializeField] private float m_Value;
+        public SliderEvent onValueChanged = new SliderEvent();
+
+        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
+        public float value { get => m_Value; set => Set(value); }
+
+        private void Set(float input)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_Value == v) return;
+            m_Value = v;
+            onValueChanged.Invoke(v);
+        }
+
+        public override void OnPointerDown(PointerEventData eventData) { base.OnPointerDown(eventData); SetFromPointer(eventData); }
+        public virtual void OnDrag(PointerEventData eventData) => SetFromPointer(eventData);
+
+        // Left to right across the slider's own screen rectangle.
+        private void SetFromPointer(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            var r = UIGeometry.ScreenRect(GetComponent<RectTransform>());
+            if (r.width > 0f) value = Mathf.Lerp(m_MinValue, m_MaxValue, (eventData.position.x - r.xMin) / r.width);
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+
+        public Text textComponent;
+        public Graphic placeholder;
+        public SubmitEvent onEndEdit = new SubmitEvent();
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
+        [SerializeField] protected string m_Text = string.Empty;
+        [NonSerialized] private bool m_Focused;
+
+        public bool isFocused => m_Focused;
+        public string text { get => m_Text; set => SetText(value, true); }
+        public void SetTextWithoutNotify(string value) => SetText(value, false);
+
+        private void SetText(string value, bool sendCallback)
+        {
+            value = value ?? string.Empty;
+            if (m_Text == value) return;
+            m_Text = value;
+            if (textComponent != null) textComponent.text = value;
+            if (placeholder != null) placeholder.enabled = value.Length == 0;
+            if (sendCallback) onValueChanged.Invoke(value);
+        }
+
+        public void ActivateInputField() { if (IsActive() && IsInteractable()) m_Focused = true; }
+
+        /// <summary>Ends editing: onEndEdit with the text, as when the keyboard closes.</summary>
+        public void DeactivateInputField()
+        {
+            if (!m_Focused) return;
+            m_Focused = false;
+            onEndEdit.Invoke(m_Text);
+        }
+
+        public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
+        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
+        protected override void OnDisable() { DeactivateInputField(); base.OnDisable(); }
+    }
+}
