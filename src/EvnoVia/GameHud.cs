@@ -41,6 +41,11 @@ namespace EvnoVia
             {
                 _IntroAnimation.Play();
             }
+            else
+            {
+                // Leaving for the cave, pool or tree house locked the controls; back here they return.
+                Singleton<CharacterLookup>.Instance.Player.SetControlsEnabled(true);
+            }
         }
     }
 }
