@@ -226,11 +226,6 @@ namespace Example
         {
             return AudioClip.Create(name, Mathf.Max(1, (int)(seconds * 44100)), 1, 44100, false);
         }
-
-        public static T[] Arr<T>(params T[] items)
-        {
-            return items;
-        }
     }
 
     // Stands in for an AnimatedPanel's clip curve: the panel's CanvasGroup alpha follows the clip's

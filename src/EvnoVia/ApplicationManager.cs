@@ -96,6 +96,7 @@ namespace EvnoVia
             {
                 // Notify the start of the first game with a custom event
                 UnityEngine.Analytics.Analytics.CustomEvent("Play");
+                m_playerSessionDAO.Player.isFirstGame = false;
             } else
             {
                 // Notify the start with a custom event

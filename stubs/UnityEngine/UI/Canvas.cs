@@ -10,6 +10,13 @@ namespace UnityEngine
         public Camera worldCamera;
         public float scaleFactor = 1f;
 
+        // A root overlay canvas lies over the screen with its centre at the screen's centre, as Unity lays it out.
+        void OnEnable()
+        {
+            if (renderMode == RenderMode.ScreenSpaceOverlay && isRootCanvas && transform is RectTransform rt)
+                rt.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+        }
+
         public bool isRootCanvas => transform.parent == null || UIGeometry.CanvasOf(transform.parent) == null;
         public Canvas rootCanvas
         {
