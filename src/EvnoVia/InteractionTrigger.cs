@@ -71,7 +71,7 @@ namespace EvnoVia
                     // shrink, so a quick re-entry spawns a fresh marker.
                     m_interactiveElement = null;
 				} else if (_interactiveElementType == interactive_element_type.INTERACTIVE_ELEMENT_INTERNAL) {
-					iTween.ScaleTo (m_interactiveElement, iTween.Hash("time", 0.25f, "scale", Vector3.zero, "easetype", iTween.EaseType.linear, "oncomplete", "OnInteractiveElementDisappearedCb"));
+					iTween.ScaleTo (m_interactiveElement, iTween.Hash("time", 0.25f, "scale", Vector3.zero, "easetype", iTween.EaseType.linear, "oncomplete", "OnInteractiveElementDisappearedCb", "oncompletetarget", gameObject));
 				}
 			}
 		}

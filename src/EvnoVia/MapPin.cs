@@ -106,7 +106,7 @@ namespace EvnoVia
 
 		public void UpdateUI()
 		{
-			_IconImage.sprite = IsDiscovered && _UndiscoveredIcon != null ? _UndiscoveredIcon : _Icon;
+			_IconImage.sprite = !IsDiscovered && _UndiscoveredIcon != null ? _UndiscoveredIcon : _Icon;
 			_LabelText.text = IsDiscovered ? Name : string.Empty;
 			GetComponent<RectTransform>().anchoredPosition = MapPanel.ConvertWorldToMapPosition( LocationWP.position );
 		}
