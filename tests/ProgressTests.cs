@@ -1,0 +1,144 @@
+// Rules of progress: quests, missions, XP levels.
+using System.Linq;
+using EvnoVia;
+using Example;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class ProgressTests : World
+    {
+        static string Var(string name) { return Session.Story.variables[name]; }
+
+        [Fact]
+        public void QuestsAreOfferedFromThePathsListOneAtATime()
+        {
+            var quests = Story("").Quests;
+            Session.Story.variables["$QuestPath"] = "C";
+            quests.TriggerQuest();
+            Assert.Equal(("1", "Call $lovedone"), (Var("$QuestOffered"), Var("$QuestTitle")));
+            quests.AcceptQuest();
+            Assert.Equal((0, 1), (Session.Quest.activeQuests.Single().QuestIndex, Session.Quest.nextQuest));
+            Assert.Equal(("1", "0"), (Var("$ActiveQuestCount"), Var("$CompletedQuestCount")));
+            quests.TriggerQuest();
+            Assert.Equal(("0", ""), (Var("$QuestOffered"), Var("$QuestTitle")));
+            quests.AcceptQuest();
+            Assert.Single(Session.Quest.activeQuests);
+            Session.Story.variables["$QuestPath"] = "a";
+            Session.Quest.activeQuests.Clear();
+            quests.TriggerQuest();
+            Assert.Equal("Cook a meal $lovedone loved", Var("$QuestTitle"));
+            Session.Quest.nextQuest = 2;
+            quests.TriggerQuest();
+            Assert.Equal("0", Var("$QuestOffered"));
+        }
+
+        [Fact]
+        public void ClosedQuestsKeepPathNotesAndWhetherAborted()
+        {
+            var quests = Story("Quest C 1,Guide,,,Sing for $lovedone\n").Quests;
+            Session.Story.variables["$QuestPath"] = "C";
+            Session.Quest.activeQuests.Add(new PlayerSessionDAO.ActiveQuestDAO(0) { PlayerNotes = "done" });
+            Session.Quest.activeQuests.Add(new PlayerSessionDAO.ActiveQuestDAO(1));
+            quests.CompleteQuest(Session.Quest.activeQuests[0]);
+            quests.AbortQuest(Session.Quest.activeQuests[0]);
+            Assert.Empty(Session.Quest.activeQuests);
+            Assert.Equal(new[] { "C 0 False done", "C 1 True " },
+                Session.Quest.completedQuests.Select(q => q.QuestPath + " " + q.QuestIndex + " " + q.Aborted + " " + q.PlayerNotes));
+            Assert.Equal(("0", "2"), (Var("$ActiveQuestCount"), Var("$CompletedQuestCount")));
+            Assert.Equal("Sing for $lovedone", quests.GetQuestDescriptionText(QuestPath.C, 1));
+        }
+
+        [Fact]
+        public void CheatOffersAQuestBesideAnActiveOne()
+        {
+            var quests = Story("").Quests;
+            Session.Story.isIntroComplete = true;
+            Session.Story.variables["$name"] = "Ann idkfa";
+            Session.Story.variables["$age"] = "99";
+            Session.Quest.activeQuests.Add(new PlayerSessionDAO.ActiveQuestDAO(0));
+            Session.Quest.nextQuest = 1;
+            quests.TriggerQuest();
+            Assert.Equal(("1", "Cook a meal $lovedone loved"), (Var("$QuestOffered"), Var("$QuestTitle")));
+        }
+
+        class Spot : Interaction { }
+
+        static Spot Target(string name)
+        {
+            var go = Kit.Obj(name, null, false);
+            Kit.Obj("SelectionBillboard", go.transform);
+            var spot = go.AddComponent<Spot>();
+            go.SetActive(true);
+            return spot;
+        }
+
+        [Fact]
+        public void MissionPhasesAdvanceWhenTheirObjectivesAreDone()
+        {
+            Story("");
+            Spot a = Target("A"), b = Target("B"), c = Target("C");
+            var missions = Kit.Obj("Missions", null, false).AddComponent<MissionManager>();
+            missions._Missions = new[] { new MissionSetup { Name = "M", Objectives = new[] {
+                new MissionObjective { Target = a }, new MissionObjective { Target = b },
+                new MissionObjective { Phase = (MissionPhase)2, Target = c, Description = "Go to C" } } } };
+            missions.gameObject.SetActive(true);
+            missions.ActivateMission("M");
+            a.Activate();
+            c.Activate();
+            Assert.Equal(MissionPhase.First, MissionManager.GetMissionPhase("M"));
+            Assert.Equal(new[] { 0 }, Session.Story.missions["M"].completedObjectives);
+            b.Activate();
+            Assert.Equal("Go to C", missions.GetActiveObjectives("M").Single().Description);
+            c.Activate();
+            Assert.Equal(MissionPhase.Completed, MissionManager.GetMissionPhase("M"));
+            Assert.Empty(missions.GetMissionsInProgress());
+            missions.ActivateMission("M");
+            Assert.Equal(MissionPhase.Completed, MissionManager.GetMissionPhase("M"));
+        }
+
+        [Fact]
+        public void CompleteMissionFinishesEvenAnUnstartedMission()
+        {
+            Story("");
+            var missions = Kit.Add<MissionManager>("Missions", null);
+            missions.CompleteMission("N");
+            Assert.Equal(MissionPhase.Completed, MissionManager.GetMissionPhase("N"));
+        }
+
+        static XpBar Bar()
+        {
+            var go = Kit.UI("Xp", null, false);
+            go.AddComponent<CanvasGroup>();
+            go.AddComponent<Animator>();
+            var bar = go.AddComponent<XpBar>();
+            bar._LevelValueText = Kit.Text("Level", go.transform);
+            bar._LevelUpText = Kit.Text("LevelUp", go.transform);
+            bar._ProgressText = Kit.Text("Progress", go.transform);
+            bar._FillBarImage = Kit.Image("Fill", go.transform);
+            bar._FillBarImage.rectTransform.sizeDelta = new Vector2(100, 10);
+            bar._FillAnimSpeed = 100;
+            go.SetActive(true);
+            return bar;
+        }
+
+        [Fact]
+        public void XpFillsTheBarAndRaisesTheLevel()
+        {
+            Story("Level Up!,Guide,,,You grew.\n");
+            var bar = Bar();
+            Assert.Equal(("Seedling", "100XP"), (bar._LevelValueText.text, bar._ProgressText.text));
+            bar.AddXP(120);
+            EngineHost.RunFor(0.5f);
+            Assert.Equal(50, bar._FillBarImage.rectTransform.sizeDelta.x, 0);
+            EngineHost.RunFor(0.6f);
+            Assert.Equal((1, 20), (Session.Player.level, Session.Player.xp));
+            Assert.Equal(("Sapling", "200XP"), (bar._LevelValueText.text, bar._ProgressText.text));
+            Assert.Contains("Analytics: Level Up {Level=1}", Out);
+            Assert.Contains("Sound: 0024_success_cue_04", Out);
+            Assert.Equal("Level Up!", StoryManager.Instance.LastConversationStarted);
+        }
+    }
+}
