@@ -65,6 +65,10 @@ namespace Tests
             Assert.Contains(MessageBottleType.Nature, Session.Story.collectedBottles);
             Assert.Equal(50, Session.Player.xp);
             Assert.Null(Find("FloatingBottleNature"));
+            foreach (MessageBottleType type in System.Enum.GetValues(typeof(MessageBottleType)))
+                if (type != MessageBottleType.LoveAndLoss) Session.Story.collectedBottles.Add(type);
+            Run("tap BottleLoveAndLoss");
+            Shows("Text Line: This is the last bottle.");
         }
 
         [Fact]
@@ -80,10 +84,12 @@ namespace Tests
             Assert.Contains("Text NotebookTitle: Nature", screen);
             Assert.Contains("Text BottleText(Clone): The tide goes out and comes back. Nature keeps its rhythm.", screen);
             Assert.Contains("Button BottleLink(Clone): Nature", screen);
-            Assert.Single(Find("NotebookContent").GetComponentsInChildren<UnityEngine.UI.Image>(), i => i.name == "BottleImage(Clone)");
             Assert.Contains("OpenURL: http", Run("click BottleLink(Clone)"));
             Run("click NotebookBack");
             Shows("Button BottleItem(Clone): Nature");
+            Run("click BottleItem(Clone)", "wait 1");
+            Assert.Single(Find("NotebookContent").GetComponentsInChildren<UnityEngine.UI.Image>(), i => i.name == "BottleImage(Clone)");
+            Run("click NotebookBack");
             Run("click NotebookListClose", "wait 1");
             Hides("Button BottleItem(Clone): Nature");
         }

@@ -31,7 +31,7 @@ namespace Tests
             Run("walk GuideTalk");
             Shows("Text Line: I have a quest for you: Call Mum");
             Run("click Continue", "click Reply1");
-            Assert.Equal(0, Session.Quest.activeQuests.Single().QuestIndex);
+            Assert.Equal((0, 1), (Session.Quest.activeQuests.Single().QuestIndex, Session.Quest.nextQuest));
             Session.Quest.activeQuests.Add(new PlayerSessionDAO.ActiveQuestDAO(1));
             Run("click Backpack", "wait 1", "click ItemQuestLog", "wait 1", "click QuestItem(Clone)");
             Shows("Text QuestTitle: Call Mum");
@@ -91,6 +91,7 @@ namespace Tests
             Island();
             Run("walk GuideTalk", "click Continue", "click Continue");
             var icon = Find("ItemFoundIcon").GetComponent<RectTransform>();
+            Assert.Equal("Candle", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
             Run("wait 2");
             Assert.False(icon.gameObject.activeSelf);
             var backpack = Find("Backpack").GetComponent<RectTransform>();
@@ -170,6 +171,7 @@ namespace Tests
             var audio = Find("Player").GetComponent<AudioSource>();
             Run("hold 640 500 1");
             Assert.Equal("footstep_grass", audio.clip.name);
+            Assert.True(audio.isPlaying && audio.pitch != 1f);
             Run("walk WoodDeck");
             Assert.Equal("footstep_wood", audio.clip.name);
             Run("walk StonePath");

@@ -19,6 +19,12 @@ namespace Tests
             Assert.True(player.position.z > 1.5f && Mathf.Abs(player.position.x) < 0.3f);
             Run("hold 1000 360 1");
             Assert.True(player.position.x > 1.5f);
+            var (cam, z) = (Camera.main.transform, player.position.z);
+            cam.GetComponent<DungeonCrawlerCamera>().enabled = false;
+            cam.position = player.position + new Vector3(-8, 8, 0);
+            cam.LookAt(player.position);
+            Run("hold 1000 360 1");
+            Assert.True(player.position.z < z - 1.5f);
             Run("tap Mailbox");
             Shows("Text Line: You have mail!");
         }

@@ -35,11 +35,12 @@ namespace Tests
             Run("click StoryPreview(Clone)", "wait 1");
             Shows("Text StoryAge: Age at loss: 30");
             Shows("Button WarningOk: OK");
-            Run("click WarningOk", "click FavouriteOn");
+            Run("click WarningOk", "click BookshelfBack", "click StoryPreview(Clone)", "wait 1");
+            Hides("Button WarningOk: OK");
+            Run("click FavouriteOn");
             Assert.DoesNotContain("Ben", Session.Story.favouriteStories);
             Run("click BookshelfBack", "click StoryPreview(Clone)", "wait 1");
             Shows("Text StoryName: Anna");
-            Hides("Button WarningOk: OK");
             Run("click BookshelfBack", "click BookshelfBack", "wait 2");
             Assert.Equal(60f, Camera.main.fieldOfView);
             Run("drag 640 360 400 360 1");
@@ -98,6 +99,12 @@ namespace Tests
             Hides("Text Exercise2Title: Exercise 2");
             Run("click Back");
             Shows("Text LoadingText: Leaving pool...");
+            Session.Pool.PlayedClips.UnionWith(Enumerable.Range(1, 6).Select(i => "Breathing Exercise " + i));
+            Run("wait 3", "walk PoolEntrance", "wait 3");
+            Shows("Text Line: Here is your SOS crystal. Use it when you need calm.");
+            Run("click Continue", "wait 1");
+            Assert.True(Find("CrystalSOS"));
+            Shows("Button SOS: SOS");
         }
     
 
@@ -126,7 +133,9 @@ namespace Tests
         public void Job34_TreeHouseDoorLoadsItAndItsExitReturns()
         {
             Island();
-            Run("walk TreeHouseDoor", "click Continue", "click Reply1", "wait 3");
+            Run("walk TreeHouseDoor", "click Continue", "click Reply1");
+            Hides("Text Line: Welcome to the tree house.");
+            Run("wait 3");
             Assert.Equal("treehouse", EngineHost.ActiveSceneName);
             Shows("Text Line: Welcome to the tree house.");
             Run("click Continue", "click Exit", "wait 3");
