@@ -68,7 +68,7 @@ namespace Example
 
         // Every active, drawn object in hierarchy order (roots in creation order, children in sibling
         // order); a CanvasGroup at alpha 0 hides its subtree.
-        public static List<GameObject> Objects()
+        static List<GameObject> Objects()
         {
             List<GameObject> list = new List<GameObject>();
             foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
@@ -86,7 +86,7 @@ namespace Example
         }
 
         // The line `screen` prints for one object, or null when it shows nothing of interest.
-        public static string Describe(GameObject go)
+        static string Describe(GameObject go)
         {
             Button b = go.GetComponent<Button>();
             if (b && b.enabled) return "Button " + go.name + ": " + Label(go) + (b.interactable ? "" : " (disabled)");

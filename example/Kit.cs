@@ -64,25 +64,13 @@ namespace Example
 
         public static void Set(object target, string field, object value)
         {
-            FieldInfo f = Field(target.GetType(), field);
-            if (value != null && f.FieldType.IsArray && value is Array a && a.GetType() != f.FieldType)
-            {
-                Array typed = Array.CreateInstance(f.FieldType.GetElementType(), a.Length);
-                Array.Copy(a, typed, a.Length);
-                value = typed;
-            }
-            f.SetValue(target, value);
+            Field(target.GetType(), field).SetValue(target, value);
         }
 
         // Sets several fields: Set(target, "a", 1, "b", 2).
         public static void Set(object target, params object[] pairs)
         {
             for (int i = 0; i + 1 < pairs.Length; i += 2) Set(target, (string)pairs[i], pairs[i + 1]);
-        }
-
-        public static T Get<T>(object target, string field)
-        {
-            return (T)Field(target.GetType(), field).GetValue(target);
         }
 
         public static Text Text(string name, Transform parent, string text = "")
@@ -138,7 +126,7 @@ namespace Example
             return s;
         }
 
-        // A screen-space canvas root (inactive by default, so builders can set fields first).
+        // A screen-space canvas root (built inactive when its builder sets fields first).
         public static Canvas Canvas(string name, Transform parent = null, bool active = true)
         {
             GameObject go = UI(name, parent, active);
@@ -220,6 +208,17 @@ namespace Example
             barGo.SetActive(true);
             factoryGo.SetActive(true);
             return bar;
+        }
+
+        // The yes/no popup, its canvas hidden until Show.
+        public static void YesNo(Transform parent)
+        {
+            YesNoPopup popup = UI("YesNoPopup", parent).AddComponent<YesNoPopup>();
+            popup._Canvas = UI("YesNoCanvas", popup.transform, false);
+            popup._Title = Text("YesNoTitle", popup._Canvas.transform);
+            popup._Description = Text("YesNoDescription", popup._Canvas.transform);
+            Button("Yes", popup._Canvas.transform, "Yes", popup.Yes);
+            Button("No", popup._Canvas.transform, "No", popup.No);
         }
 
         public static AudioClip Clip(string name, float seconds)

@@ -2,7 +2,7 @@
  * The island scene, built in code as Unity's scene asset would hold it: camera, player, guide,
  * world interactions, HUD and its panels, with serialized fields set, buttons wired and animator
  * states given. The ground is flat at y = 0; the player starts at the origin facing +z, the camera
- * above and behind it. Object and button names are listed in notes/ISLAND-SCENE.md.
+ * above and behind it.
  */
 using System;
 using System.Collections;
@@ -360,7 +360,7 @@ namespace Example
             foundAnim._itemFoundInfoList = Tools.Select(t => new ItemFoundAnimation.ItemFoundInfo { itemType = t, sprite = Icon(t.ToString()) }).ToList();
 
             BuildCheckIn();
-            BuildYesNo();
+            Kit.YesNo(s_hud);
 
             Kit.Set(Kit.Add<GameHud>(hud), "_Notebook", notebook, "_QuestLog", questLog, "_InventoryButton", inventory, "_IntroAnimation", intro);
         }
@@ -538,17 +538,6 @@ namespace Example
                 "_ContinueButton", Kit.Button("CheckInContinue", p, "Continue", checkIn.NextPhase),
                 "_FinishButton", Kit.Button("CheckInFinish", p, "Finish", checkIn.NextPhase),
                 "_XpAwardElement", Kit.UI("CheckInXp", p).GetComponent<RectTransform>());
-        }
-
-        static void BuildYesNo()
-        {
-            GameObject go = Kit.UI("YesNoPopup", s_hud);
-            var popup = Kit.Add<YesNoPopup>(go);
-            popup._Canvas = Kit.UI("YesNoCanvas", go.transform, false);
-            popup._Title = Kit.Text("YesNoTitle", popup._Canvas.transform);
-            popup._Description = Kit.Text("YesNoDescription", popup._Canvas.transform);
-            Kit.Button("Yes", popup._Canvas.transform, "Yes", popup.Yes);
-            Kit.Button("No", popup._Canvas.transform, "No", popup.No);
         }
 
         #endregion

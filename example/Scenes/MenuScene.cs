@@ -48,14 +48,7 @@ namespace Example
             confirmation._settingsScreen = settings;
             confirmation._splashScreen = splash;
 
-            GameObject yesNo = Kit.Obj("YesNoPopup", c);
-            YesNoPopup popup = Kit.Add<YesNoPopup>(yesNo);
-            GameObject popupCanvas = Kit.UI("YesNoCanvas", yesNo.transform, false);
-            popup._Canvas = popupCanvas;
-            popup._Title = Kit.Text("YesNoTitle", popupCanvas.transform);
-            popup._Description = Kit.Text("YesNoDescription", popupCanvas.transform);
-            Kit.Button("Yes", popupCanvas.transform, "Yes", popup.Yes);
-            Kit.Button("No", popupCanvas.transform, "No", popup.No);
+            Kit.YesNo(c);
 
             canvas.gameObject.SetActive(true);
         }

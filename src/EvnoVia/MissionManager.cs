@@ -85,8 +85,7 @@ namespace EvnoVia
             foreach (var mission in _Missions.Where(M => M.Name == name))
             {
                 var lastPhase = mission.Objectives.Select(O => O.Phase).DefaultIfEmpty(MissionPhase.First).Max();
-                while (progress.phase != MissionPhase.Completed &&
-                    Enumerable.Range(0, mission.Objectives.Length).All(I => mission.Objectives[I].Phase != progress.phase || progress.completedObjectives.Contains(I)))
+                while (progress.phase != MissionPhase.Completed && !GetActiveObjectives(name).Any())
                 {
                     progress.phase = progress.phase < lastPhase ? progress.phase + 1 : MissionPhase.Completed;
                 }
