@@ -28,8 +28,6 @@ namespace UTNotifications
 
         /// <summary>Host: the notification the player tapped to start the app (used once).</summary>
         public static ReceivedNotification LaunchNotification { get; set; }
-        /// <summary>Host: what the phone holds, by id.</summary>
-        public static IDictionary<int, ReceivedNotification> Scheduled => s_Scheduled;
 
         public event Action OnInitialized;
         public event Action<ReceivedNotification> OnNotificationClicked;

@@ -48,11 +48,6 @@ public class iTween : MonoBehaviour
         foreach (var t in target.GetComponents<iTween>()) t.End();
     }
 
-    public static void Stop(GameObject target, string type)
-    {
-        foreach (var t in target.GetComponents<iTween>())
-            if (string.Equals(t.m_Kind.ToString(), type, StringComparison.OrdinalIgnoreCase)) t.End();
-    }
 
     private bool Running => m_Args != null && !m_Done;
 
@@ -181,7 +176,6 @@ public class iTweenPath : MonoBehaviour
 {
     public static Dictionary<string, iTweenPath> paths = new Dictionary<string, iTweenPath>();
     public string pathName = string.Empty;
-    public List<Vector3> nodes = new List<Vector3>();
 
     private void OnEnable()
     {

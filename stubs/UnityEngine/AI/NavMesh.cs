@@ -29,8 +29,6 @@ namespace UnityEngine.AI
         public Vector3 destination { get => m_HasPath ? m_Destination : nextPosition; set => SetDestination(value); }
         public bool SetDestination(Vector3 target) { Place(); m_Destination = target; m_HasPath = true; return true; }
         public bool isStopped { get => m_Stopped; set { m_Stopped = value; if (value) m_Velocity = Vector3.zero; } }
-        public bool hasPath => m_HasPath;
-        public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
         public float remainingDistance => m_HasPath ? Vector3.Distance(nextPosition, m_Destination) : 0f;
         public NavMeshPath path => new NavMeshPath { corners = m_HasPath ? new[] { nextPosition, m_Destination } : new Vector3[0] };
         public bool Warp(Vector3 position)

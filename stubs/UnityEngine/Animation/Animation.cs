@@ -9,7 +9,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public bool legacy { get; set; } = true;
     }
 
     public class AnimationState
@@ -52,9 +51,6 @@ namespace UnityEngine
             s.enabled = true;
             return true;
         }
-        // Stopping also rewinds.
-        public void Stop() { if (m_States != null) foreach (var s in m_States.Values) { s.enabled = false; s.time = 0f; } }
-        public void Stop(string name) { AnimationState s = State(name); if (s != null) { s.enabled = false; s.time = 0f; } }
 
         internal override void EngineUpdate()
         {

@@ -75,8 +75,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)Object.CreateInstance(typeof(T));
-        public static new ScriptableObject CreateInstance(Type type) => (ScriptableObject)Object.CreateInstance(type);
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -92,11 +90,7 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
-        public float speedMultiplier => 1f;
         public bool loop { get; internal set; }
-        public int shortNameHash => m_Hash;
-        public int nameHash => m_FullHash;
-        public int fullPathHash => m_FullHash;
         public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_Hash || h == m_FullHash; }
     }
 
@@ -106,7 +100,6 @@ namespace UnityEngine
         public bool applyRootMotion = true;
         public float speed = 1f;
         [NonSerialized] readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
-        [NonSerialized] readonly Dictionary<int, int> m_Ints = new Dictionary<int, int>();
         [NonSerialized] readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
         [NonSerialized] readonly HashSet<int> m_Triggers = new HashSet<int>();
         [NonSerialized] AnimatorState m_State;
@@ -138,14 +131,10 @@ namespace UnityEngine
         public void SetFloat(int id, float value) => m_Floats[id] = value;
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => m_Floats.TryGetValue(id, out float v) ? v : 0f;
-        public void SetInteger(string name, int value) => m_Ints[StringToHash(name)] = value;
-        public int GetInteger(string name) => m_Ints.TryGetValue(StringToHash(name), out int v) ? v : 0;
 
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info();
-        public Vector3 deltaPosition => m_DeltaPosition;
         public Vector3 rootPosition { get => m_RootPosition; set => m_RootPosition = value; }
-        public Quaternion rootRotation { get => m_RootRotation; set => m_RootRotation = value; }
 
         AnimatorStateInfo Info() => m_State == null ? default(AnimatorStateInfo) : new AnimatorStateInfo
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         [System.NonSerialized] bool m_Playing, m_Paused, m_Seeked;
         [System.NonSerialized] float m_Time;
         [System.NonSerialized] readonly List<float> m_OneShots = new List<float>();
@@ -39,9 +38,6 @@ namespace UnityEngine
             m_Playing = true; m_Paused = false; m_Seeked = false;
         }
         public void Stop() { m_Playing = m_Paused = false; m_Time = 0f; m_Seeked = false; m_OneShots.Clear(); }
-        public void Pause() { if (m_Playing) m_Paused = true; }
-        public void UnPause() { m_Paused = false; }
-        public void PlayOneShot(AudioClip c, float volumeScale = 1f) { if (c != null) m_OneShots.Add(c.length); }
 
         internal override void EngineUpdate()
         {

@@ -16,9 +16,7 @@ namespace UnityEngine
 
 		public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
 		public static float deltaTime { get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; } }
-		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
 		public static float fixedDeltaTime { get { return s_FixedDeltaTime; } set { s_FixedDeltaTime = value; } }
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
 		public static int frameCount { get { return s_FrameCount; } }
@@ -55,7 +53,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_Random = new System.Random();
-		public static void InitState(int seed) { s_Random = new System.Random(seed); }
 		public static float value { get { return (float)s_Random.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 		public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }

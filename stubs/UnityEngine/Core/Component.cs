@@ -16,15 +16,11 @@ namespace UnityEngine
 		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
 
 		// Per-frame work of engine-driven components (after Update, before LateUpdate) while enabled and active.
 		internal virtual void EngineUpdate() { }
@@ -60,21 +56,12 @@ namespace UnityEngine
 			return co;
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.m_Owner, this)) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in EngineHost.s_Coroutines)
-				if (ReferenceEquals(co.m_Owner, this) && co.m_Routine == routine) co.Stop();
-		}
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
 
 		public void Invoke(string methodName, float time)
 		{
 			EngineHost.s_Invokes.Add(new EngineHost.PendingInvoke { Owner = this, Name = methodName, Due = Time.time + time });
 		}
-		public void CancelInvoke() { EngineHost.s_Invokes.RemoveAll(i => ReferenceEquals(i.Owner, this)); }
-		public void CancelInvoke(string methodName) { EngineHost.s_Invokes.RemoveAll(i => ReferenceEquals(i.Owner, this) && i.Name == methodName); }
-		public bool IsInvoking(string methodName) { return EngineHost.s_Invokes.Exists(i => ReferenceEquals(i.Owner, this) && i.Name == methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

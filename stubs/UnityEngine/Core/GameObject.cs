@@ -89,8 +89,7 @@ namespace UnityEngine
 			}
 			s_Adding.Add(type); // types that require each other are added once
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && !s_Adding.Contains(req) && GetComponent(req) == null) AddComponent(req);
+				if (!s_Adding.Contains(rc.m_Type0) && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			s_Adding.Remove(type);
 			var c = (Component)CreateInstance(type);
 			AttachComponent(c);
@@ -158,7 +157,6 @@ namespace UnityEngine
 
 		#region SendMessage
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{

@@ -4,13 +4,12 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single = 0, Additive = 1 }
+	public enum LoadSceneMode { Single = 0 }
 
 	public struct Scene
 	{
 		readonly string m_Name;
 		internal Scene(string name) { m_Name = name; }
-		public string name { get { return m_Name; } }
 	}
 
 	public static class SceneManager
@@ -18,7 +17,6 @@ namespace UnityEngine.SceneManagement
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 		public static event UnityAction<Scene> sceneUnloaded;
 
-		public static Scene GetActiveScene() { return new Scene(EngineHost.ActiveSceneName); }
 		public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName, null); }
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{

@@ -22,19 +22,17 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() => enabled && gameObject.activeInHierarchy;
-        public bool IsDestroyed() => this == null;
     }
 
     public class BaseEventData
     {
         protected readonly EventSystem m_EventSystem;
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-        public GameObject selectedObject => m_EventSystem ? m_EventSystem.currentSelectedGameObject : null;
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public int pointerId;
         public Vector2 position;
@@ -54,7 +52,6 @@ namespace UnityEngine.EventSystems
         public Vector2 screenPosition;
         public int index;
         public int depth;
-        public bool isValid => gameObject != null;
     }
 
     /// <summary>Finds handlers as Unity's ExecuteEvents does: components of active, enabled behaviours.</summary>

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3 }
 
     public struct Touch
     {
@@ -27,16 +27,12 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
 
         public static int touchCount => s_Touches.Length;
-        public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static Touch GetTouch(int index) => s_Touches[index];
         public static Vector3 mousePosition => s_Mouse;
         static Touch? Finger0() { foreach (Touch t in s_Touches) if (t.fingerId == 0) return t; return null; }
         public static bool GetMouseButton(int button) => button == 0 && Finger0() is Touch t && t.phase != TouchPhase.Ended;
         public static bool GetMouseButtonDown(int button) => button == 0 && Finger0() is Touch t && t.phase == TouchPhase.Began;
         public static bool GetMouseButtonUp(int button) => button == 0 && Finger0() is Touch t && t.phase == TouchPhase.Ended;
-        public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => KeysUp.Contains(key);
 
         // Start of a frame: a new finger is Began, a lifted one Ended (after its Began frame), then gone;
         // the others Moved or Stationary.
@@ -61,7 +57,7 @@ namespace UnityEngine
         public static bool hideInput { get; set; }
     }
 
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
+    public enum EventType { KeyDown = 4, KeyUp = 5, Layout = 8, Used = 12 }
 
     // Event.current: the host's key press is a KeyDown event for one frame, then a KeyUp event for the next,
     // else a Layout event with KeyCode.None.
@@ -71,19 +67,13 @@ namespace UnityEngine
         public Event() { m_Type = rawType = EventType.Layout; }
         public Event(EventType type, KeyCode key) { m_Type = rawType = type; keyCode = key; }
         public static Event current { get; set; } = new Event();
-        public EventType type { get => m_Type; set => m_Type = value; }
         public EventType rawType { get; private set; }
         public KeyCode keyCode { get; set; }
-        public bool isKey => rawType == EventType.KeyDown || rawType == EventType.KeyUp;
         public void Use() { m_Type = EventType.Used; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+        None = 0, Escape = 27
     }
 }

@@ -6,10 +6,8 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         [SerializeField] bool m_IsTrigger;
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public PhysicMaterial sharedMaterial;
-        public PhysicMaterial material { get => sharedMaterial; set => sharedMaterial = value; }
         public Rigidbody attachedRigidbody
         {
             get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody rb = t.GetComponent<Rigidbody>(); if (rb != null) return rb; } return null; }
@@ -61,7 +59,6 @@ namespace UnityEngine
 
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
         public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
     }

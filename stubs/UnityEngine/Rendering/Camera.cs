@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         [SerializeField] float m_Aspect = -1f;
 
         // The first enabled camera, active in the hierarchy, tagged MainCamera.
@@ -59,7 +58,6 @@ namespace UnityEngine
         internal static int s_Width = 1280, s_Height = 720;
         public static int width => s_Width;
         public static int height => s_Height;
-        public static float dpi => 160f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 }

@@ -27,44 +27,23 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> m_Values = new Dictionary<string, object>();
-        readonly HashSet<string> m_Keywords = new HashSet<string>();
         public Shader shader;
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-        public Material(Material source)
-        {
-            shader = source.shader; name = source.name;
-            foreach (var kv in source.m_Values) m_Values[kv.Key] = kv.Value;
-            m_Keywords.UnionWith(source.m_Keywords);
-        }
         T Get<T>(string n, T dflt) => m_Values.TryGetValue(n, out object v) && v is T t ? t : dflt;
-        public bool HasProperty(string n) => m_Values.ContainsKey(n);
         public void SetFloat(string n, float v) => m_Values[n] = v;
         public float GetFloat(string n) => Get(n, 0f);
-        public void SetInt(string n, int v) => m_Values[n] = (float)v;
-        public int GetInt(string n) => (int)Get(n, 0f);
-        public void SetColor(string n, Color v) => m_Values[n] = v;
-        public Color GetColor(string n) => Get(n, Color.white);
         public void SetVector(string n, Vector4 v) => m_Values[n] = v;
         public Vector4 GetVector(string n) => Get(n, Vector4.zero);
         public void SetTexture(string n, Texture v) => m_Values[n] = v;
         public Texture GetTexture(string n) => Get<Texture>(n, null);
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public void EnableKeyword(string k) => m_Keywords.Add(k);
-        public void DisableKeyword(string k) => m_Keywords.Remove(k);
-        public bool IsKeywordEnabled(string k) => m_Keywords.Contains(k);
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     // Pixels row by row from the bottom left.
@@ -83,18 +62,13 @@ namespace UnityEngine
             if (colors.Length != m_Pixels.Length) throw new ArgumentException("Array size must be at least width*height");
             Array.Copy(colors, m_Pixels, colors.Length);
         }
-        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
     }
 
     public class RenderTexture : Texture
     {
         public int depth { get; set; }
         public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; this.depth = depth; }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public class Sprite : Object
@@ -110,21 +84,12 @@ namespace UnityEngine
     {
         // Every Blit since the host last cleared the list.
         public static readonly List<(Texture source, RenderTexture dest, Material mat, int pass)> Blits = new List<(Texture, RenderTexture, Material, int)>();
-        public static void Blit(Texture source, RenderTexture dest) => Blits.Add((source, dest, null, -1));
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) => Blits.Add((source, dest, mat, pass));
     }
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Material sharedMaterial
-        {
-            get => m_Materials.Length > 0 ? m_Materials[0] : null;
-            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
-        }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
         public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])value.Clone(); }
         public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
     }

@@ -17,12 +17,10 @@ namespace UnityEngine
                 return null;
             }
         }
-        public Vector3 GetPosition() => transform.position;
     }
 
     public class TerrainLayer : Object
     {
-        public Texture2D diffuseTexture;
     }
 
     public class TerrainData : Object
@@ -34,7 +32,6 @@ namespace UnityEngine
         public Vector3 size { get; set; } = new Vector3(1000f, 600f, 1000f);
         public int alphamapWidth => m_Resolution;
         public int alphamapHeight => m_Resolution;
-        public int alphamapLayers => m_Layers.Length;
         public int alphamapResolution { get => m_Resolution; set { m_Resolution = value; Reset(); } }
         public TerrainLayer[] terrainLayers { get => (TerrainLayer[])m_Layers.Clone(); set { m_Layers = (TerrainLayer[])value.Clone(); Reset(); } }
         // A fresh map is all the first layer, as Unity paints a new terrain.

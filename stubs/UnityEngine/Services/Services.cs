@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok = 0, NotInitialized = 1, AnalyticsDisabled = 2, TooManyItems = 3, SizeLimitReached = 4, TooManyRequests = 5, InvalidData = 6, UnsupportedPlatform = 7 }
+    public enum AnalyticsResult { Ok = 0 }
 
     public static class Analytics
     {
@@ -34,7 +34,6 @@ namespace UnityEngine
         static bool s_Pending;
         public static event UpdatedEventHandler Updated { add { s_Updated += value; s_Pending = true; } remove { s_Updated -= value; } }
 
-        public static void ForceUpdate() { s_Pending = false; Raise(); }
         internal static void FrameTick() { if (s_Pending) { s_Pending = false; Raise(); } }
         static void Raise()
         {
@@ -50,11 +49,7 @@ namespace UnityEngine
             return JObject.Parse(File.ReadAllText(path))[key];
         }
         static T Get<T>(string key, T defaultValue) { JToken v = Value(key); try { return v == null ? defaultValue : v.ToObject<T>(); } catch (Exception) { return defaultValue; } }
-        public static bool HasKey(string key) => Value(key) != null;
         public static bool GetBool(string key, bool defaultValue = false) => Get(key, defaultValue);
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static long GetLong(string key, long defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
     }
 }

@@ -2,7 +2,7 @@
 // plus the screen rectangle of a RectTransform that the UI raycast and drags use. Nothing is drawn.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, WorldSpace = 2 }
 
     public class Canvas : Behaviour
     {

@@ -11,13 +11,10 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
-        [SerializeField] protected Material m_Material;
         [NonSerialized] private bool m_Fading, m_FadeUnscaled;
         [NonSerialized] private float m_FadeFrom, m_FadeTo, m_FadeElapsed, m_FadeDuration;
 
-        public virtual Color color { get => m_Color; set { if (m_Color == value) return; m_Color = value; SetVerticesDirty(); } }
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
-        public virtual Material material { get => m_Material; set { if (m_Material == value) return; m_Material = value; SetMaterialDirty(); } }
         public RectTransform rectTransform => GetComponent<RectTransform>();
         public Canvas canvas => UIGeometry.CanvasOf(transform);
 

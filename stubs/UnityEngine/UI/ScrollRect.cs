@@ -21,8 +21,6 @@ namespace UnityEngine.UI
 
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
         public float horizontalNormalizedPosition { get => m_HorizontalNormalizedPosition; set => m_HorizontalNormalizedPosition = value; }
-        public float verticalNormalizedPosition { get => m_VerticalNormalizedPosition; set => m_VerticalNormalizedPosition = value; }
-        public void StopMovement() => m_Velocity = Vector2.zero;
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
@@ -81,13 +79,12 @@ namespace UnityEngine.UI
 
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
+        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent }
 
         [SerializeField] private AspectMode m_AspectMode = AspectMode.None;
         [SerializeField] private float m_AspectRatio = 1f;
         [NonSerialized] private bool m_Dirty;
 
-        public AspectMode aspectMode { get => m_AspectMode; set { if (m_AspectMode == value) return; m_AspectMode = value; SetDirty(); } }
         public float aspectRatio { get => m_AspectRatio; set { if (m_AspectRatio == value) return; m_AspectRatio = value; SetDirty(); } }
 
         protected override void OnEnable() { base.OnEnable(); SetDirty(); }

@@ -186,7 +186,6 @@ namespace UnityEngine.UI
 
         public bool isFocused => m_Focused;
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string value) => SetText(value, false);
 
         private void SetText(string value, bool sendCallback)
         {
