@@ -1,10 +1,9 @@
 /*
- * Keeps a global event table, keyed by string, of callbacks that take no, two or three arguments
- * (Messenger, Messenger<T, U>, Messenger<T, U, W>). Each key holds one combined multicast delegate.
- * AddListener appends a handler, RemoveListener detaches it and drops the key once nothing remains,
- * and Invoke calls every handler in the order they were added. Each class and closed generic type
- * has its own table, so handlers added with one set of argument types are not reached by Invoke
- * with another.
+ * Keeps a global event table, keyed by string, of callbacks that take three arguments. Each key
+ * holds one combined multicast delegate. AddListener appends a handler, RemoveListener detaches it
+ * and drops the key once nothing remains, and Invoke calls every handler in the order they were
+ * added. Each closed generic type has its own table, so handlers added with one set of argument
+ * types are not reached by Invoke with another.
  */
 using System.Collections.Generic;
 
@@ -54,6 +53,7 @@ public static class Messenger<T, U, W>
     private static Dictionary<string, System.Delegate> eventTable = new Dictionary<string, System.Delegate>();
 }
 
+// The same kind of table, each its own, for callbacks that take no arguments and two arguments.
 public static class Messenger
 {
     public static void AddListener(string eventType, Callback handler)

@@ -175,10 +175,4 @@ public class iTween : MonoBehaviour
 public class iTweenPath : MonoBehaviour
 {
     public static Dictionary<string, iTweenPath> paths = new Dictionary<string, iTweenPath>();
-    public string pathName = string.Empty;
-
-    private void OnEnable()
-    {
-        if (!string.IsNullOrEmpty(pathName)) paths[pathName.ToLowerInvariant()] = this;
-    }
 }

@@ -7,7 +7,6 @@ namespace EvnoVia.Cave
 {
     using System.Linq;
 
-
     using UnityEngine;
     using UnityEngine.UI;
 

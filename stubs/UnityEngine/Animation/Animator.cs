@@ -49,7 +49,7 @@ namespace UnityEngine
         public readonly float length;
         public readonly bool loop;
         public float speed = 1f;
-        internal readonly int hash, fullHash;
+        internal readonly int hash;
         internal string next, rootParam, enterBool;
         internal float rootSpeed, rootScale = 1f;
         internal readonly List<(string trigger, string[] from)> enterTriggers = new List<(string, string[])>();
@@ -61,7 +61,7 @@ namespace UnityEngine
         internal AnimatorState(string name, float length, bool loop)
         {
             this.name = name; this.length = length; this.loop = loop;
-            hash = Animator.StringToHash(name); fullHash = Animator.StringToHash("Base Layer." + name);
+            hash = Animator.StringToHash(name);
         }
         public AnimatorState EnterOn(string trigger, params string[] fromStates) { enterTriggers.Add((trigger, fromStates)); return this; }
         public AnimatorState EnterWhile(string boolParameter, params string[] fromStates) { enterBool = boolParameter; enterBoolFrom = fromStates; return this; }
@@ -86,12 +86,12 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_Hash, m_FullHash;
+        internal int m_Hash;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
         public bool loop { get; internal set; }
-        public bool IsName(string name) { int h = Animator.StringToHash(name); return h == m_Hash || h == m_FullHash; }
+        public bool IsName(string name) => Animator.StringToHash(name) == m_Hash;
     }
 
     public class Animator : Behaviour
@@ -107,16 +107,12 @@ namespace UnityEngine
         [NonSerialized] Vector3 m_DeltaPosition, m_RootPosition;
         [NonSerialized] Quaternion m_RootRotation = Quaternion.identity;
 
-        // CRC-32 of the name, as Unity's hash.
+        // An id per name.
+        static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         public static int StringToHash(string name)
         {
-            uint crc = 0xFFFFFFFF;
-            foreach (byte b in System.Text.Encoding.UTF8.GetBytes(name))
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
-            }
-            return (int)~crc;
+            if (!s_Ids.TryGetValue(name, out int id)) s_Ids[name] = id = s_Ids.Count + 1;
+            return id;
         }
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
@@ -138,7 +134,7 @@ namespace UnityEngine
 
         AnimatorStateInfo Info() => m_State == null ? default(AnimatorStateInfo) : new AnimatorStateInfo
         {
-            m_Hash = m_State.hash, m_FullHash = m_State.fullHash, length = m_State.length, speed = m_State.speed, loop = m_State.loop,
+            m_Hash = m_State.hash, length = m_State.length, speed = m_State.speed, loop = m_State.loop,
             normalizedTime = m_State.length > 0f ? m_Time / m_State.length : 0f
         };
 

@@ -58,13 +58,8 @@ namespace UnityEngine
 		public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
 	}
 
-	public enum SystemLanguage
-	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-	}
+	// The languages that StringTable can match to a culture here; any other is Unknown.
+	public enum SystemLanguage { English, French, German, Spanish, Unknown }
 
 	public static class Application
 	{
@@ -80,20 +75,15 @@ namespace UnityEngine
 			}
 		}
 
+		// The machine's culture's language (the invariant culture is English-based).
 		public static SystemLanguage systemLanguage
 		{
 			get
 			{
 				CultureInfo c = CultureInfo.CurrentCulture;
-				if (c.Name.Length == 0) return SystemLanguage.English;  // the invariant culture is English-based
-				string code = c.TwoLetterISOLanguageName;
-				if (code == "zh") return c.Name.Contains("Hant") || c.Name == "zh-TW" || c.Name == "zh-HK" || c.Name == "zh-MO"
-					? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-				if (code == "nb" || code == "nn" || code == "no") return SystemLanguage.Norwegian;
-				if (code == "sr" || code == "hr" || code == "bs") return SystemLanguage.SerboCroatian;
-				while (!c.IsNeutralCulture && c.Parent.Name.Length > 0) c = c.Parent;
+				if (c.Name.Length == 0) return SystemLanguage.English;
 				SystemLanguage lang;
-				return Enum.TryParse(c.EnglishName.Split(' ', '(')[0], out lang) ? lang : SystemLanguage.Unknown;
+				return Enum.TryParse(new CultureInfo(c.TwoLetterISOLanguageName).EnglishName, out lang) ? lang : SystemLanguage.Unknown;
 			}
 		}
 

@@ -12,8 +12,6 @@ namespace UnityEngine
 		internal readonly float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	// Run as a nested routine: it waits while keepWaiting is true, checked once a frame.
 	public abstract class CustomYieldInstruction : IEnumerator
@@ -64,19 +62,17 @@ namespace UnityEngine
 				object y = top.Current;
 				if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
 				m_Wait = y;
-				m_WaitFrame = Time.frameCount + (y is WaitForEndOfFrame && EngineHost.s_InEndOfFrame ? 1 : 0);
+				m_WaitFrame = Time.frameCount;
 				if (y is WaitForSeconds w) m_WaitUntil = Time.time + w.m_Seconds;
 				return;
 			}
 			m_Done = true;
 		}
 
-		// phase: 0 = after Update, 1 = after a fixed step, 2 = end of frame.
-		internal bool Ready(int phase)
+		// Checked after Update.
+		internal bool Ready()
 		{
-			if (m_Wait is WaitForEndOfFrame) return phase == 2 && Time.frameCount >= m_WaitFrame;
-			if (m_Wait is WaitForFixedUpdate) return phase == 1;
-			if (phase != 0 || Time.frameCount <= m_WaitFrame) return false;
+			if (Time.frameCount <= m_WaitFrame) return false;
 			if (m_Wait is WaitForSeconds) return Time.time >= m_WaitUntil;
 			if (m_Wait is Coroutine c) return c.m_Done;
 			if (m_Wait is AsyncOperation op) return op.isDone;

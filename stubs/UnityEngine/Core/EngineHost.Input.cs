@@ -1,12 +1,10 @@
 // Stand-in for the Unity engine (part B): the host's input, screen and layer calls on EngineHost, and the
 // per-frame input and per-fixed-step trigger work that part A's frame loop calls.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public static partial class EngineHost
     {
-        static readonly List<KeyCode> s_PendingKeys = new List<KeyCode>();
+        static KeyCode s_PendingKey, s_KeyUp;
 
         public static void ScreenSize(int width, int height) { Screen.s_Width = width; Screen.s_Height = height; }
 
@@ -20,8 +18,8 @@ namespace UnityEngine
         public static void TouchMove(int fingerId, Vector2 position) { foreach (var f in Input.Fingers) if (f.Id == fingerId && !f.Up) f.Pos = position; }
         public static void TouchUp(int fingerId) { foreach (var f in Input.Fingers) if (f.Id == fingerId) f.Up = true; }
 
-        // A key press: on the next frame Input.GetKeyDown and Event.current (KeyDown), on the one after KeyUp.
-        public static void KeyDown(KeyCode key) { s_PendingKeys.Add(key); }
+        // A key press: Event.current is KeyDown on the next frame, KeyUp on the one after.
+        public static void KeyDown(KeyCode key) { s_PendingKey = key; }
 
         // Names a layer for LayerMask.NameToLayer/GetMask/LayerToName (Unity's built-in names are already there).
         public static void DefineLayer(int layer, string name) { LayerMask.Names[layer] = name; }
@@ -29,19 +27,17 @@ namespace UnityEngine
         // For a fresh world: forgets touches, keys, trigger contacts and recorded blits; image effects supported again.
         public static void ResetInput()
         {
-            Input.Fingers.Clear(); Input.s_Touches = new Touch[0]; Input.KeysDown.Clear(); Input.KeysUp.Clear();
-            s_PendingKeys.Clear(); Event.current = new Event();
+            Input.Fingers.Clear(); Input.s_Touches = new Touch[0];
+            s_PendingKey = s_KeyUp = KeyCode.None; Event.current = new Event();
             Physics.ForgetContacts(); Graphics.Blits.Clear(); SystemInfo.supportsImageEffects = true;
         }
 
         static partial void InputBeginFrame()
         {
-            Input.BeginFrame(Time.unscaledDeltaTime);
-            Input.KeysUp.Clear(); Input.KeysUp.UnionWith(Input.KeysDown);
-            Input.KeysDown.Clear(); Input.KeysDown.UnionWith(s_PendingKeys);
-            Event.current = s_PendingKeys.Count > 0 ? new Event(EventType.KeyDown, s_PendingKeys[0])
-                : Input.KeysUp.Count > 0 ? new Event(EventType.KeyUp, new List<KeyCode>(Input.KeysUp)[0]) : new Event();
-            s_PendingKeys.Clear();
+            Input.BeginFrame();
+            Event.current = s_PendingKey != KeyCode.None ? new Event(EventType.KeyDown, s_PendingKey)
+                : s_KeyUp != KeyCode.None ? new Event(EventType.KeyUp, s_KeyUp) : new Event();
+            s_KeyUp = s_PendingKey; s_PendingKey = KeyCode.None;
             RemoteSettings.FrameTick();
         }
 

@@ -22,7 +22,6 @@ namespace UnityEngine
 		internal static readonly List<PendingInvoke> s_Invokes = new List<PendingInvoke>();
 		internal static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
 		internal static readonly Dictionary<string, Object> s_Prefabs = new Dictionary<string, Object>();
-		internal static bool s_InEndOfFrame;
 		static readonly Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
 		static readonly List<Component> s_StartQueue = new List<Component>();
 		static readonly List<AsyncOperation> s_SceneOps = new List<AsyncOperation>();
@@ -88,7 +87,6 @@ namespace UnityEngine
 					foreach (Component c in s_Components.ToArray())
 						if (c.m_OnEnabled && c.m_Started) Send(c, "FixedUpdate");
 					PhysicsStep();
-					ResumeCoroutines(1);
 				}
 				finally { Time.s_InFixedStep = false; }
 			}
@@ -96,20 +94,14 @@ namespace UnityEngine
 			foreach (Component c in s_Components.ToArray())
 				if (c.m_OnEnabled && c.m_Started) Send(c, "Update");
 			RunInvokes();
-			ResumeCoroutines(0);
+			ResumeCoroutines();
 			foreach (Component c in s_Components.ToArray())
 				if (c.m_OnEnabled) Safely(c.EngineUpdate);
 			foreach (Component c in s_Components.ToArray())
 				if (c.m_OnEnabled && c.m_Started) Send(c, "LateUpdate");
-			s_InEndOfFrame = true;
-			try
-			{
-				FlushDestroys();
-				ResumeCoroutines(2);
-				AdvanceScenes();
-				FlushDestroys();
-			}
-			finally { s_InEndOfFrame = false; }
+			FlushDestroys();
+			AdvanceScenes();
+			FlushDestroys();
 			Compact();
 		}
 
@@ -137,13 +129,13 @@ namespace UnityEngine
 			}
 		}
 
-		static void ResumeCoroutines(int phase)
+		static void ResumeCoroutines()
 		{
 			foreach (Coroutine co in s_Coroutines.ToArray())
 			{
 				if (co.m_Done) continue;
 				if (!co.m_Owner.IsLive) co.Stop();
-				else if (co.Ready(phase)) co.Advance();
+				else if (co.Ready()) co.Advance();
 			}
 		}
 

@@ -10,10 +10,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -24,7 +20,6 @@ namespace UnityEngine
         internal static readonly List<Finger> Fingers = new List<Finger>();
         internal static Touch[] s_Touches = new Touch[0];
         internal static Vector2 s_Mouse;
-        internal static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>(), KeysUp = new HashSet<KeyCode>();
 
         public static int touchCount => s_Touches.Length;
         public static Touch GetTouch(int index) => s_Touches[index];
@@ -36,15 +31,14 @@ namespace UnityEngine
 
         // Start of a frame: a new finger is Began, a lifted one Ended (after its Began frame), then gone;
         // the others Moved or Stationary.
-        internal static void BeginFrame(float dt)
+        internal static void BeginFrame()
         {
             Fingers.RemoveAll(f => f.Done);
             var list = new List<Touch>();
             foreach (Finger f in Fingers)
             {
                 TouchPhase ph = f.Began ? TouchPhase.Began : f.Up ? TouchPhase.Ended : f.Pos != f.FramePos ? TouchPhase.Moved : TouchPhase.Stationary;
-                list.Add(new Touch { fingerId = f.Id, position = f.Pos, rawPosition = f.Pos, deltaPosition = f.Began ? Vector2.zero : f.Pos - f.FramePos,
-                    deltaTime = f.Began ? 0f : dt, tapCount = 1, phase = ph });
+                list.Add(new Touch { fingerId = f.Id, position = f.Pos, phase = ph });
                 f.Done = ph == TouchPhase.Ended; f.Began = false; f.FramePos = f.Pos;
                 if (f.Id == 0) s_Mouse = f.Pos;
             }

@@ -50,12 +50,8 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         Color[] m_Pixels;
-        public TextureFormat format { get; private set; }
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
-        {
-            base.width = width; base.height = height; this.format = format; m_Pixels = new Color[width * height];
-        }
+        public Texture2D(int width, int height) { base.width = width; base.height = height; m_Pixels = new Color[width * height]; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public Color[] GetPixels() => (Color[])m_Pixels.Clone();
         public void SetPixels(Color[] colors)
         {
@@ -67,17 +63,12 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth { get; set; }
-        public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height) };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public static class Graphics

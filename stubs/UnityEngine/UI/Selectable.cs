@@ -2,7 +2,6 @@
 // written from the scripts' calls. A host presses a control as a pointer would: OnPointerClick,
 // OnPointerDown/OnDrag (Slider), or sets isOn/value/text.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -65,77 +64,41 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
 
-        public ToggleGroup group { get => m_Group; set { SetToggleGroup(value, true); PlayEffect(true); } }
-        public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+        public ToggleGroup group { get => m_Group; set => m_Group = value; }
 
-        protected override void OnEnable() { base.OnEnable(); SetToggleGroup(m_Group, false); PlayEffect(true); }
-        protected override void OnDisable() { SetToggleGroup(null, false); base.OnDisable(); }
-
-        private void SetToggleGroup(ToggleGroup newGroup, bool setMember)
+        // In a group turning one on turns the others off; without allowSwitchOff the one that is on stays on.
+        public bool isOn
         {
-            if (m_Group != null) m_Group.Unregister(this);
-            if (setMember) m_Group = newGroup;
-            if (newGroup != null && IsActive())
+            get => m_IsOn;
+            set
             {
-                newGroup.Register(this);
-                if (m_IsOn) newGroup.NotifyToggleOn(this);
+                if (m_IsOn == value || (!value && m_Group != null && !m_Group.allowSwitchOff)) return;
+                m_IsOn = value;
+                if (value && m_Group != null) m_Group.TurnOffOthers(this);
+                onValueChanged.Invoke(value);
             }
         }
 
-        private void Set(bool value, bool sendCallback)
-        {
-            if (m_IsOn == value) return;
-            m_IsOn = value;
-            // In an active group turning one on turns the others off; without allowSwitchOff the last stays on.
-            if (m_Group != null && m_Group.IsActive() && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
-            {
-                m_IsOn = true;
-                m_Group.NotifyToggleOn(this, sendCallback);
-            }
-            PlayEffect(toggleTransition == ToggleTransition.None);
-            if (sendCallback) onValueChanged.Invoke(m_IsOn);
-        }
-
-        private void PlayEffect(bool instant)
-        {
-            if (graphic != null) graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, instant ? 0f : 0.1f, true);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsActive() && IsInteractable()) isOn = !isOn;
-        }
+        internal void TurnOff() { m_IsOn = false; onValueChanged.Invoke(false); }
     }
 
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] private bool m_AllowSwitchOff;
-        [NonSerialized] private List<Toggle> m_Toggles;
+        public bool allowSwitchOff;
 
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
-        private List<Toggle> Toggles => m_Toggles ?? (m_Toggles = new List<Toggle>());
-
-        internal void Register(Toggle toggle) { if (!Toggles.Contains(toggle)) Toggles.Add(toggle); }
-        internal void Unregister(Toggle toggle) => Toggles.Remove(toggle);
-        public bool AnyTogglesOn() => Toggles.Exists(t => t.isOn);
-
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        internal void TurnOffOthers(Toggle toggle)
         {
-            foreach (var t in Toggles.ToArray())
-                if (t != toggle) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
+            foreach (var t in FindObjectsOfType<Toggle>())
+                if (t != toggle && t.group == this && t.isOn) t.TurnOff();
         }
     }
 
