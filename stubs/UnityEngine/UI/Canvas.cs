@@ -2,18 +2,14 @@
 // plus the screen rectangle of a RectTransform that the UI raycast and drags use. Nothing is drawn.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, WorldSpace = 2 }
-
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera;
         public float scaleFactor = 1f;
 
-        // A root overlay canvas lies over the screen with its centre at the screen's centre, as Unity lays it out.
+        // A root canvas lies over the screen with its centre at the screen's centre, as Unity lays it out.
         void OnEnable()
         {
-            if (renderMode == RenderMode.ScreenSpaceOverlay && isRootCanvas && transform is RectTransform rt)
+            if (isRootCanvas && transform is RectTransform rt)
                 rt.position = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
         }
 
@@ -49,21 +45,15 @@ namespace UnityEngine
             return null;
         }
 
-        /// <summary>The screen rectangle of the RectTransform's world corners: pixels for an overlay
-        /// canvas, projected through the canvas camera otherwise.</summary>
+        /// <summary>The screen rectangle of the RectTransform's world corners (pixels: the canvases
+        /// lie over the screen).</summary>
         public static Rect ScreenRect(RectTransform rt)
         {
             var corners = new Vector3[4];
             rt.GetWorldCorners(corners);
-            var canvas = CanvasOf(rt);
-            var root = canvas != null ? canvas.rootCanvas : null;
-            Camera cam = null;
-            if (root != null && root.renderMode != RenderMode.ScreenSpaceOverlay)
-                cam = root.worldCamera != null ? root.worldCamera : root.renderMode == RenderMode.WorldSpace ? Camera.main : null;
             float x0 = float.MaxValue, y0 = float.MaxValue, x1 = float.MinValue, y1 = float.MinValue;
-            foreach (var w in corners)
+            foreach (var p in corners)
             {
-                var p = cam != null ? cam.WorldToScreenPoint(w) : w;
                 x0 = Mathf.Min(x0, p.x); y0 = Mathf.Min(y0, p.y); x1 = Mathf.Max(x1, p.x); y1 = Mathf.Max(y1, p.y);
             }
             return new Rect(x0, y0, x1 - x0, y1 - y0);
