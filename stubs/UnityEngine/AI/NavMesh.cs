@@ -11,7 +11,6 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float angularSpeed = 120f;
-        public float stoppingDistance;
         public float radius = 0.5f;
         public bool updatePosition = true;
         public bool updateRotation = true;
@@ -45,7 +44,7 @@ namespace UnityEngine.AI
             if (updatePosition) m_Position = transform.position; // the transform may have been moved by others
             if (!m_HasPath || m_Stopped || dt <= 0f) { m_Velocity = Vector3.zero; return; }
             Vector3 to = m_Destination - m_Position;
-            float step = Mathf.Min(speed * dt, Mathf.Max(0f, to.magnitude - stoppingDistance));
+            float step = Mathf.Min(speed * dt, to.magnitude);
             Vector3 move = to.normalized * step;
             m_Velocity = move / dt;
             m_Position += move;
