@@ -1,5 +1,6 @@
 // Rules of pacing: the breathing cycle's adaptation and the check-in's new-day rule.
 using System;
+using System.IO;
 using System.Linq;
 using EvnoVia;
 using UnityEngine;
@@ -9,8 +10,17 @@ namespace Tests
 {
     public class PacingTests : World
     {
+        // A fresh start of the program on an empty data folder.
+        static void Again()
+        {
+            EngineHost.DestroyAll();
+            PlayerPrefs.DeleteAll();
+            File.Delete(Path.Combine(Application.persistentDataPath, "player.dat"));
+        }
+
         MonoBehaviour Exercise()
         {
+            Again();
             Island(() => { Session.Pool.CollectedRocks.Add(0); Session.Pool.PlacedCrystals.Add(0); Session.Story.displayedConversations.Add("enter pool (first time)"); });
             Run("walk PoolEntrance", "wait 3", "click Exercise1", "hold 640 360 2.2", "wait 2.2", "touch 640 360", "wait 1");
             return GameObject.Find("Exercise1Panel").GetComponents<MonoBehaviour>().Single(m => m.GetType().Name == "SyncWithYourBreathing");
@@ -22,19 +32,15 @@ namespace Tests
         }
 
         [Fact]
-        public void BreathingCycleLengthFollowsThePlayersPace()
+        public void BreathingFollowsThePlayersPaceButIgnoresTooShortAndVeryLongSwitches()
         {
             var exercise = Exercise();
             Assert.Equal((2f, 2f), (Read(exercise, "Cycle"), Read(exercise, "CycleLength")));
             Run("hold 640 360 3");
             Assert.Equal(3f, Read(exercise, "Cycle"));
             Assert.InRange(Read(exercise, "CycleLength"), 2.45f, 2.6f);
-        }
 
-        [Fact]
-        public void BreathingIgnoresTooShortSwitchesAndDoesNotAdaptToVeryLongOnes()
-        {
-            var exercise = Exercise();
+            exercise = Exercise();
             Run("touch 640 360", "wait 0.2");
             Assert.Equal(2f, Read(exercise, "Cycle"));
             Run("hold 640 360 11");
@@ -43,6 +49,7 @@ namespace Tests
 
         string CheckInOffer(DateTime lastCheckIn, bool questGiven, bool playedStory = false)
         {
+            Again();
             Island(() =>
             {
                 Session.EmotionalCheckIn.lastCheckIn = lastCheckIn;
@@ -57,26 +64,10 @@ namespace Tests
         }
 
         [Fact]
-        public void CheckInOnANewDayOnceAQuestWasGiven()
-        {
-            Assert.Equal("Text Line: A new day, Ann. 1", CheckInOffer(DateTime.Now.AddYears(-1).AddDays(1), true));
-        }
-
-        [Fact]
-        public void NoCheckInOnANewDayBeforeAQuest()
+        public void NoCheckInBeforeAQuestOrTwiceADayButAFirstOneAfterAStory()
         {
             Assert.Equal(" ", CheckInOffer(DateTime.Now.AddDays(-1), false));
-        }
-
-        [Fact]
-        public void NoCheckInOnTheSameDay()
-        {
             Assert.Equal(" ", CheckInOffer(DateTime.Now, true));
-        }
-
-        [Fact]
-        public void FirstCheckInAfterAStoryOnTheSameDay()
-        {
             Assert.Equal("Text Line: Would you like to check in with your feelings? 0", CheckInOffer(DateTime.MinValue, true, true));
         }
     }

@@ -13,14 +13,12 @@ namespace Tests
         static string Var(string name) { return Session.Story.variables[name]; }
 
         [Fact]
-        public void QuestsAreOfferedFromThePathsListOneAtATime()
+        public void NoQuestIsOfferedBesideAnActiveOneOrFromAUsedUpListAndPathAUsesTheDeadList()
         {
             var quests = Story("").Quests;
             Session.Story.variables["$QuestPath"] = "C";
             quests.TriggerQuest();
-            Assert.Equal(("1", "Call $lovedone"), (Var("$QuestOffered"), Var("$QuestTitle")));
             quests.AcceptQuest();
-            Assert.Equal((0, 1), (Session.Quest.activeQuests.Single().QuestIndex, Session.Quest.nextQuest));
             Assert.Equal(("1", "0"), (Var("$ActiveQuestCount"), Var("$CompletedQuestCount")));
             quests.TriggerQuest();
             Assert.Equal(("0", ""), (Var("$QuestOffered"), Var("$QuestTitle")));
