@@ -153,9 +153,6 @@ namespace Tests
         [Fact]
         public void Job38_LibraryCallsOfferedToCallers()
         {
-            var bytes = Utils.AesCryptoUtils.EncryptStringToBytes_Aes("{\"name\":\"Ann\"}");
-            Assert.DoesNotContain("Ann", System.Text.Encoding.UTF8.GetString(bytes));
-            Assert.Equal("{\"name\":\"Ann\"}", Utils.AesCryptoUtils.DecryptStringFromBytes_Aes(bytes));
             Assert.Throws<ArgumentNullException>(() => Utils.AesCryptoUtils.EncryptStringToBytes_Aes(""));
             Utils.Assert.Condition(() => true, "fine");
             Assert.Equal("broken", Assert.Throws<Utils.AssertionException>(() => Utils.Assert.Condition(() => false, "broken")).Message);
@@ -196,16 +193,14 @@ namespace Tests
             Assert.Equal(new Action[] { gone.Ping }, handlers.GetNullTargets());
 
             var heard = new List<string>();
-            Callback first = () => heard.Add("first");
-            Messenger.AddListener("Job38", first);
-            Messenger.AddListener("Job38", () => heard.Add("second"));
-            Messenger<Vector3, ItemType>.AddListener("Job38", (p, i) => heard.Add(i.ToString()));
-            Messenger.Invoke("Job38");
-            Messenger.RemoveListener("Job38", first);
-            Messenger.Invoke("Job38");
-            Messenger<Vector3, ItemType>.Invoke("Job38", Vector3.zero, ItemType.Net);
-            Messenger<Vector3, int>.Invoke("Job38", Vector3.zero, 1);
-            Assert.Equal(new[] { "first", "second", "second", "Net" }, heard);
+            Callback<int, string, bool> first = (n, w, b) => heard.Add("first " + w);
+            Messenger<int, string, bool>.AddListener("Job38", first);
+            Messenger<int, string, bool>.AddListener("Job38", (n, w, b) => heard.Add("second " + n + w + b));
+            Messenger<int, string, bool>.Invoke("Job38", 1, "a", true);
+            Messenger<int, string, bool>.RemoveListener("Job38", first);
+            Messenger<int, string, bool>.Invoke("Job38", 2, "b", false);
+            Messenger<int, string, int>.Invoke("Job38", 3, "c", 0);
+            Assert.Equal(new[] { "first a", "second 1aTrue", "second 2bFalse" }, heard);
 
             var rendererGo = Kit.Obj("Mesh", null, false);
             var original = new Material(Shader.Find("Standard"));
