@@ -55,9 +55,11 @@ namespace Tests
             Run("click No");
             Assert.True(File.Exists(SaveFile));
             Hides("Text ConfirmationText: Your progress has been deleted.");
+            Session.Story.variables["$name"] = "Ann";
             Run("click DeleteProgress", "click Yes");
             Shows("Text ConfirmationText: Your progress has been deleted.");
-            Assert.False(File.Exists(SaveFile));
+            Run("pause");
+            Assert.DoesNotContain("Ann", Utils.AesCryptoUtils.DecryptStringFromBytes_Aes(File.ReadAllBytes(SaveFile)));
             Assert.Equal(1, PlayerPrefs.GetInt("showIntro", 1));
             Run("click Close");
             Shows("Button Play: Play");

@@ -41,6 +41,8 @@ namespace EvnoVia
 				{
 					System.IO.File.Delete( fullPath );
 				}
+
+				Singleton<ApplicationManager>.Instance.PlayerSessionDAO.Load();
 			}
 		}
 	}
