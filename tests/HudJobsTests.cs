@@ -76,6 +76,7 @@ namespace Tests
         public void Job24_BackpackShowsTheHeldToolsOnly()
         {
             Island();
+            Assert.Contains("Sound: sfx_backpack_close", Run("click Backpack", "wait 1", "click Backpack", "wait 1"));
             Session.Story.inventory.Add(ItemType.Net);
             Session.Story.inventory.Add(ItemType.Map);
             Assert.Contains("Sound: sfx_backpack_open", Run("click Backpack", "wait 1"));

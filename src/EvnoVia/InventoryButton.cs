@@ -80,6 +80,8 @@ namespace EvnoVia
 				}
 			}
 
+			if( m_itemButtonInAnimationCount == 0 ) m_state = state_type.STATE_OPEN;
+
 			// Backpack open trigger
 			GetComponent<Animator>().SetTrigger( "Show" );
 
@@ -96,6 +98,8 @@ namespace EvnoVia
 			{
 				_inventoryItemButtons[i].Hide();
 			}
+
+			if( m_itemButtonInAnimationCount == 0 ) m_state = state_type.STATE_CLOSED;
 
 			// Backpack close trigger
 			GetComponent<Animator>().SetTrigger( "Hide" );
