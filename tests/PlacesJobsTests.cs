@@ -71,9 +71,14 @@ namespace Tests
             Run("type ProgressTheChallenge 0.9");
             Assert.InRange(story.time, 26.9f, 27.3f);
             Assert.Contains("Analytics: Cave Chapter Completed {Story=Ben, Chapter=TheChallenge}", Run("wait 4"));
+            Assert.Equal(0.8f, ambience.volume, 3);
             Hides("Text NewTheChallenge: new");
             Shows("Button PlayTheChallenge: Play");
             Assert.Single(Session.Story.playedStoryChapters, c => c.story == "Ben" && c.chapter == StoryChapter.TheChallenge);
+            Run("click PlayTheChallenge", "click PlayUnsaid");
+            Assert.Equal(0.08f, ambience.volume, 3);
+            Run("click BookshelfBack");
+            Assert.Equal(0.8f, ambience.volume, 3);
         }
 
         [Fact]

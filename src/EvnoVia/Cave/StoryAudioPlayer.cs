@@ -2,9 +2,10 @@
  * Drives one chapter's play/pause buttons, "new" badge, warning icon and seekable progress bar,
  * playing through the AudioSource handed to Init. Init must run before Update, since Update reads
  * _AudioSource and _Clip. Play lowers every source in _DuckList and remembers their volumes, and
- * Pause restores them. Update moves the bar with playback and records the chapter as played once
- * it passes 99%. Whenever the source is not playing this player's clip, Update shows Play again,
- * including when the same source is given another clip.
+ * they come back whenever the source stops (Pause, the clip's end) or this player is disabled.
+ * Update moves the bar with playback and records the chapter as played once it passes 99%.
+ * Whenever the source is not playing this player's clip, Update shows Play again, including when
+ * the same source is given another clip.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -52,9 +53,10 @@ namespace EvnoVia.Cave
         private bool _SuppressProgressBarEvent;
 
         /// <summary>
-        /// Volumes of the _DuckList sources before ducking, index-matched to _DuckList.
+        /// Volumes of the _DuckList sources before ducking, index-matched to _DuckList. Shared by
+        /// the chapters, so one started while another plays takes over the volumes it saved.
         /// </summary>
-        private List<float> _DuckedVolumes = new List<float>();
+        private static List<float> _DuckedVolumes = new List<float>();
 
         public void Init(StoryResources story, AudioSource audioSource)
         {
@@ -192,12 +194,22 @@ namespace EvnoVia.Cave
                 _PlayButton.SetActive(true);
 
                 _PauseButton.SetActive(false);
+
+                if (!_AudioSource.isPlaying)
+                {
+                    RestoreDuckedAudio();
+                }
             }
+        }
+
+        private void OnDisable()
+        {
+            RestoreDuckedAudio();
         }
 
         private void DuckAudio()
         {
-            _DuckedVolumes.Clear();
+            RestoreDuckedAudio();
 
             foreach (AudioSource audioSource in _DuckList)
             {
@@ -210,7 +222,7 @@ namespace EvnoVia.Cave
 
         private void RestoreDuckedAudio()
         {
-            for (int i = 0; i < _DuckList.Count; ++i)
+            for (int i = 0; i < _DuckedVolumes.Count; ++i)
             {
                 _DuckList[i].volume = _DuckedVolumes[i];
             }
