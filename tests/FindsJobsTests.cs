@@ -97,7 +97,7 @@ namespace Tests
         [Fact]
         public void Job20_FirefliesNeedTheNetAndVisitFromTheCandlePanel()
         {
-            Island();
+            Island(() => Session.Story.displayedConversations.Add("firefly_numb"));
             Run("tap FireflySad");
             Shows("Text Line: You need a net to catch fireflies.");
             Finish();
@@ -114,6 +114,10 @@ namespace Tests
             Finish();
             Run("wait 3");
             Assert.Null(Find("FireflyLightSad"));
+            Run("click ItemCandle", "wait 1", "click FireflyButtonNumb", "wait 2");
+            Finish();
+            Run("tap FireflyNumb", "wait 3");
+            Assert.Equal(25, Session.Player.xp);
         }
 
         [Fact]

@@ -6,6 +6,11 @@ namespace EvnoVia
     {
         [SerializeField] public Firefly _Firefly;
 
+        public override bool Valid
+        {
+            get { return base.Valid && _Firefly.State == FireflyState.Flying; }
+        }
+
         public override void Activate()
         {
             base.Activate();
