@@ -156,7 +156,9 @@ namespace Tests
             File.WriteAllText(settings, "{\"EnableNotifications\": true, \"NotificationFirstSeconds-guide-intro\": 600, \"NotificationIntervalSeconds-default\": 7200}");
             Assert.Contains("Notification: scheduled id=1 first=600s every=7200s", Launch());
             Assert.Equal("intro", Session.Notifications.CurrentlySet["guide"]);
+            Session.Story.isIntroComplete = true;
             Run("pause");
+            Assert.Contains("Notification: cancelled id=1", Launch());
             File.WriteAllText(settings, "{\"EnableNotifications\": false}");
             UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification("Hi", "Come back", 1, null, "guide");
             var printed = Launch();

@@ -121,6 +121,9 @@ namespace EvnoVia
             if (!DAO.CurrentlySet.ContainsKey (GuideProfile) && !StoryManager.DAO.isIntroComplete) {
                 SetIntroNotification ();
             }
+            if (StoryManager.DAO.isIntroComplete) {
+                CancelNotification (GuideProfile, IntroNotificationCode);
+            }
         }
 
         private bool IsEnabled ()
