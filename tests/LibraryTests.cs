@@ -156,8 +156,8 @@ namespace Tests
                 var l = child.GetComponent<TextLink>();
                 kids.Add(l ? "link " + l._titleText.text : child.GetComponent<Image>() ? "image" : child.GetComponent<Text>().text);
             }
-            Assert.Equal(new[] { "[link url=\"a\"]b[/link] first part", "image", "See ", "link the site", " now." }, kids);
-            content.GetChild(3).GetComponent<TextLink>().OnButton_Click();
+            Assert.Equal(new[] { "", "link b", " first part", "image", "See ", "link the site", " now." }, kids);
+            content.GetChild(5).GetComponent<TextLink>().OnButton_Click();
             Assert.Contains("OpenURL: http://x.org", Out);
         }
     }

@@ -151,7 +151,7 @@ namespace EvnoVia {
 
 				// Each pass emits the text before the link, then the link itself, and resumes
 				// after its closing tag.
-				while ( textLinkStart > 0 ) {
+				while ( textLinkStart >= 0 ) {
 					// parse content up until next link
 					Text contentText = Object.Instantiate( contentTextPrefab );
 					contentText.text = splitContent[ii].Substring( nextContentStart, textLinkStart - nextContentStart );
