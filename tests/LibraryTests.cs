@@ -121,6 +121,7 @@ namespace Tests
             var px = small.GetPixels();
             AssertColor(Color.red, px[0]);
             AssertColor(Color.blue, px[1]);
+            AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_NEAREST, 3f).GetPixels()[26]);
         }
 
         [Fact]
@@ -129,6 +130,7 @@ namespace Tests
             var px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f / 3f).GetPixels();
             AssertColor(Color.red, px[0]);
             AssertColor(new Color(0f, 0.5f, 0.5f, 1f), px[1]);
+            AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f).GetPixels()[11]);
         }
 
         [Fact]

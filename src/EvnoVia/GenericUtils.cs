@@ -85,8 +85,8 @@ namespace EvnoVia {
 				u.y = y / wy * sourceSize.y;
 
 				if ( pFilterMode == image_filter_type.IMAGE_FILTER_NEAREST ) {
-					u.x = Mathf.Round( u.x );
-					u.y = Mathf.Round( u.y );
+					u.x = Mathf.Min( Mathf.Round( u.x ), sourceSize.x - 1 );
+					u.y = Mathf.Min( Mathf.Round( u.y ), sourceSize.y - 1 );
 					// Nearest mode takes the rounded source pixel.
 					int targetPixel = (int)(u.y * sourceSize.x + u.x);
 					colors[i] = texColors[targetPixel];
@@ -96,9 +96,9 @@ namespace EvnoVia {
 					float xFrac = u.x - Mathf.Floor( u.x );
 					float yFrac = u.y - Mathf.Floor( u.y );
 					int pixel00 = (int)(Mathf.Floor( u.y ) * sourceSize.x + Mathf.Floor( u.x ));
-					int pixel10 = (int)(Mathf.Floor( u.y ) * sourceSize.x + Mathf.Ceil( u.x ));
-					int pixel01 = (int)(Mathf.Ceil( u.y ) * sourceSize.x + Mathf.Floor( u.x ));
-					int pixel11 = (int)(Mathf.Ceil( u.y ) * sourceSize.x + Mathf.Ceil( u.x ));
+					int pixel10 = (int)(Mathf.Floor( u.y ) * sourceSize.x + Mathf.Min( Mathf.Ceil( u.x ), sourceSize.x - 1 ));
+					int pixel01 = (int)(Mathf.Min( Mathf.Ceil( u.y ), sourceSize.y - 1 ) * sourceSize.x + Mathf.Floor( u.x ));
+					int pixel11 = (int)(Mathf.Min( Mathf.Ceil( u.y ), sourceSize.y - 1 ) * sourceSize.x + Mathf.Min( Mathf.Ceil( u.x ), sourceSize.x - 1 ));
 					colors[i] = Color.Lerp( Color.Lerp( texColors[pixel00], texColors[pixel10], xFrac ), Color.Lerp( texColors[pixel01], texColors[pixel11], xFrac ), yFrac );
 
 				} else if ( pFilterMode == image_filter_type.IMAGE_FILTER_AVERAGE ) {
