@@ -102,6 +102,7 @@ namespace Tests
             Shows("Text Exercise2Title: Exercise 2");
             Run("click Back");
             Hides("Text Exercise2Title: Exercise 2");
+            Shows("Text XpLevel: Seedling");
             Run("click Back");
             Shows("Text LoadingText: Leaving pool...");
             Session.Pool.PlayedClips.UnionWith(Enumerable.Range(1, 6).Select(i => "Breathing Exercise " + i));

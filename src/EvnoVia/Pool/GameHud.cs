@@ -29,6 +29,7 @@ namespace EvnoVia.Pool
                 _ActiveExercise.SetActive(false);
                 _ActiveExercise = null;
                 ShowExerciseButtons();
+                Singleton<XpBar>.Instance.Show();
             }
             else
                 LoadingScreen.Instance.Show("island", "Leaving pool...");
