@@ -92,11 +92,13 @@ namespace Tests
             Island();
             Run("walk GuideTalk", "click Continue", "click Continue");
             var icon = Find("ItemFoundIcon").GetComponent<RectTransform>();
-            Assert.Equal("Candle", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            Assert.Equal("Net", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
             Run("wait 2");
             Assert.False(icon.gameObject.activeSelf);
             var backpack = Find("Backpack").GetComponent<RectTransform>();
             Assert.True(Vector2.Distance(icon.anchoredPosition, backpack.anchoredPosition) < 5f);
+            Run("click Continue");
+            Assert.Equal("Hammer", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Tests
             Run("walk GuideTalk");
             Shows("Text Speaker: Guide");
             Shows("Text Line: Welcome to my hut, Ann.");
-            Run("click Continue", "click Continue", "click Continue", "click Continue");
+            Run(Enumerable.Repeat("click Continue", 10).ToArray());
             Assert.Contains(ItemType.Hammer, Session.Story.inventory);
             Assert.Contains("Anna", Session.Story.unlockedStories);
             Assert.Equal(MissionPhase.First, MissionManager.GetMissionPhase("Explore the Island"));
