@@ -76,6 +76,7 @@ namespace Tests
         public void Job24_BackpackShowsTheHeldToolsOnly()
         {
             Island();
+            Assert.Contains("Sound: sfx_backpack_close", Run("click Backpack", "wait 1", "click Backpack", "wait 1"));
             Session.Story.inventory.Add(ItemType.Net);
             Session.Story.inventory.Add(ItemType.Map);
             Assert.Contains("Sound: sfx_backpack_open", Run("click Backpack", "wait 1"));
@@ -91,11 +92,13 @@ namespace Tests
             Island();
             Run("walk GuideTalk", "click Continue", "click Continue");
             var icon = Find("ItemFoundIcon").GetComponent<RectTransform>();
-            Assert.Equal("Candle", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            Assert.Equal("Net", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
             Run("wait 2");
             Assert.False(icon.gameObject.activeSelf);
             var backpack = Find("Backpack").GetComponent<RectTransform>();
             Assert.True(Vector2.Distance(icon.anchoredPosition, backpack.anchoredPosition) < 5f);
+            Run("click Continue");
+            Assert.Equal("Hammer", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
         }
 
         [Fact]
@@ -155,7 +158,9 @@ namespace Tests
             File.WriteAllText(settings, "{\"EnableNotifications\": true, \"NotificationFirstSeconds-guide-intro\": 600, \"NotificationIntervalSeconds-default\": 7200}");
             Assert.Contains("Notification: scheduled id=1 first=600s every=7200s", Launch());
             Assert.Equal("intro", Session.Notifications.CurrentlySet["guide"]);
+            Session.Story.isIntroComplete = true;
             Run("pause");
+            Assert.Contains("Notification: cancelled id=1", Launch());
             File.WriteAllText(settings, "{\"EnableNotifications\": false}");
             UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification("Hi", "Come back", 1, null, "guide");
             var printed = Launch();

@@ -121,6 +121,7 @@ namespace Tests
             var px = small.GetPixels();
             AssertColor(Color.red, px[0]);
             AssertColor(Color.blue, px[1]);
+            AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_NEAREST, 3f).GetPixels()[26]);
         }
 
         [Fact]
@@ -129,6 +130,7 @@ namespace Tests
             var px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f / 3f).GetPixels();
             AssertColor(Color.red, px[0]);
             AssertColor(new Color(0f, 0.5f, 0.5f, 1f), px[1]);
+            AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f).GetPixels()[11]);
         }
 
         [Fact]
@@ -156,8 +158,8 @@ namespace Tests
                 var l = child.GetComponent<TextLink>();
                 kids.Add(l ? "link " + l._titleText.text : child.GetComponent<Image>() ? "image" : child.GetComponent<Text>().text);
             }
-            Assert.Equal(new[] { "[link url=\"a\"]b[/link] first part", "image", "See ", "link the site", " now." }, kids);
-            content.GetChild(3).GetComponent<TextLink>().OnButton_Click();
+            Assert.Equal(new[] { "", "link b", " first part", "image", "See ", "link the site", " now." }, kids);
+            content.GetChild(5).GetComponent<TextLink>().OnButton_Click();
             Assert.Contains("OpenURL: http://x.org", Out);
         }
     }
