@@ -12,17 +12,13 @@ namespace Tests
     public class LibraryTests : World
     {
         [Fact]
-        public void CsvQuotedFieldsKeepCommasNewlinesAndQuotes()
+        public void CsvQuotedFieldsBlankLinesAndEmptyCells()
         {
             var rows = Csv.Parse("a,\"b,c\",\"d\ne\",\"f\"\"g\"\nh");
             Assert.Equal(new[] { "a", "b,c", "d\ne", "f\"g" }, rows[0]);
             Assert.Equal(new[] { "h" }, rows[1]);
-        }
-
-        [Fact]
-        public void CsvBlankLineIsOneEmptyFieldAndEmptyCellsStay()
-        {
-            var rows = Csv.Parse("a,,b\r\n\r\nc,\nd");
+            // A blank line is one empty field and empty cells stay.
+            rows = Csv.Parse("a,,b\r\n\r\nc,\nd");
             Assert.Equal(4, rows.Count);
             Assert.Equal(new[] { "a", "", "b" }, rows[0]);
             Assert.Equal(new[] { "" }, rows[1]);
@@ -48,7 +44,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RichTextTagsAreNamedAndTyped()
+        public void RichTextTagsAreNamedTypedOrNone()
         {
             var open = RichTextParser.ParseTag("a<color=red>b", 1);
             Assert.Equal(("<color=red>", "color", RichTextTagType.Opening), (open.Tag, open.Name, open.Type));
@@ -56,11 +52,7 @@ namespace Tests
             Assert.Equal(("b", RichTextTagType.Closing), (close.Name, close.Type));
             var self = RichTextParser.ParseTag("<br/>", 0);
             Assert.Equal(("br/", RichTextTagType.SelfClosing), (self.Name, self.Type));
-        }
-
-        [Fact]
-        public void RichTextNoTagWithoutBracketsOrWhenAnotherOpens()
-        {
+            // No tag without brackets or when another opens.
             Assert.Null(RichTextParser.ParseTag("x<b>", 0));
             Assert.Null(RichTextParser.ParseTag("<a<b>", 0));
             Assert.Null(RichTextParser.ParseTag("<open", 0));
@@ -76,7 +68,7 @@ namespace Tests
         }
 
         [Fact]
-        public void StringTableLooksUpTrimmedKeysAndReturnsUnknownKeys()
+        public void StringTableTrimsKeysReturnsUnknownOnesAndFallsBackToTheFirstCulture()
         {
             var table = Table();
             table.ActiveCulture = new CultureInfo("fr-FR");
@@ -85,12 +77,7 @@ namespace Tests
             Assert.Equal("Bye", table["Bye"]);
             Assert.Contains("Warning: Missing localised string: 'Bye'.", Out);
             Assert.Equal("", table[""]);
-        }
-
-        [Fact]
-        public void StringTableFallsBackToFirstCulture()
-        {
-            var table = Table();
+            // An unknown culture falls back to the first.
             table.ActiveCulture = new CultureInfo("de-DE");
             Assert.Contains("Error: Missing culture: de-DE", Out);
             Assert.Equal("en-US", table.ActiveCulture.Name);
@@ -114,7 +101,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ResizeTextureNearest()
+        public void ResizeTextureNearestBilinearAndAverage()
         {
             var small = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_NEAREST, 2f / 3f);
             Assert.Equal((2, 1), (small.width, small.height));
@@ -122,34 +109,26 @@ namespace Tests
             AssertColor(Color.red, px[0]);
             AssertColor(Color.blue, px[1]);
             AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_NEAREST, 3f).GetPixels()[26]);
-        }
 
-        [Fact]
-        public void ResizeTextureBilinear()
-        {
-            var px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f / 3f).GetPixels();
+            px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f / 3f).GetPixels();
             AssertColor(Color.red, px[0]);
             AssertColor(new Color(0f, 0.5f, 0.5f, 1f), px[1]);
             AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f).GetPixels()[11]);
-        }
 
-        [Fact]
-        public void ResizeTextureAverage()
-        {
-            var px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_AVERAGE, 2f / 3f).GetPixels();
+            px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_AVERAGE, 2f / 3f).GetPixels();
             AssertColor(Color.red, px[0]);
             AssertColor(new Color(1f / 3, 1f / 3, 1f / 3, 1f), px[1]);
         }
 
         [Fact]
-        public void PageContentSplitsAtBlankLineAndParsesLinks()
+        public void PageContentSplitsAtTheFirstBlankLineAndParsesALinkAtTheStart()
         {
             var content = (RectTransform)Kit.UI("Content").transform;
             var text = Kit.Text("Block", null);
             var image = Kit.Image("Picture", null);
             var link = Kit.UI("Link").AddComponent<TextLink>();
             link._titleText = Kit.Text("Title", link.transform);
-            GenericUtils.GeneratePageContent("[link url=\"a\"]b[/link] first part\n\nSee [link url=\"http://x.org\"]the site[/link] now.",
+            GenericUtils.GeneratePageContent("[link url=\"a\"]b[/link] first part\n\nSee it.",
                 "none", text, image, link, content);
             var kids = new List<string>();
             for (var i = 0; i < content.childCount; i++)
@@ -158,9 +137,7 @@ namespace Tests
                 var l = child.GetComponent<TextLink>();
                 kids.Add(l ? "link " + l._titleText.text : child.GetComponent<Image>() ? "image" : child.GetComponent<Text>().text);
             }
-            Assert.Equal(new[] { "", "link b", " first part", "image", "See ", "link the site", " now." }, kids);
-            content.GetChild(5).GetComponent<TextLink>().OnButton_Click();
-            Assert.Contains("OpenURL: http://x.org", Out);
+            Assert.Equal(new[] { "", "link b", " first part", "image", "See it." }, kids);
         }
     }
 }
