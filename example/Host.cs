@@ -89,7 +89,7 @@ namespace Example
         static string Describe(GameObject go)
         {
             Button b = go.GetComponent<Button>();
-            if (b && b.enabled) return "Button " + go.name + ": " + Label(go) + (b.interactable ? "" : " (disabled)");
+            if (Shown(b)) return "Button " + go.name + ": " + Label(go) + (b.interactable ? "" : " (disabled)");
             Toggle tg = go.GetComponent<Toggle>();
             if (tg && tg.enabled) return "Toggle " + go.name + ": " + (tg.isOn ? "on" : "off") + Label(go, " ");
             InputField f = go.GetComponent<InputField>();
@@ -101,6 +101,13 @@ namespace Example
             Text t = go.GetComponent<Text>();
             if (t && t.enabled && !IsPart(go)) return "Text " + go.name + ": " + t.text.Replace("\n", " / ");
             return null;
+        }
+
+        // A button is drawn and hit by a touch only while its own Image is enabled (HideHud disables it).
+        static bool Shown(Button b)
+        {
+            Image i = b ? b.GetComponent<Image>() : null;
+            return b && b.enabled && (!i || i.enabled);
         }
 
         static string Label(GameObject go, string prefix = "")
@@ -150,7 +157,7 @@ namespace Example
             {
                 if (go.name != name) continue;
                 Button b = go.GetComponent<Button>();
-                if (b && b.enabled && b.interactable) { b.onClick.Invoke(); EngineHost.Step(1); return; }
+                if (Shown(b) && b.interactable) { b.onClick.Invoke(); EngineHost.Step(1); return; }
                 Toggle t = go.GetComponent<Toggle>();
                 if (t && t.enabled && t.interactable) { t.isOn = !t.isOn; EngineHost.Step(1); return; }
             }
@@ -158,7 +165,7 @@ namespace Example
             foreach (GameObject go in Objects())
             {
                 Button b = go.GetComponent<Button>();
-                if (b && b.enabled && b.interactable && Label(go) == name) { b.onClick.Invoke(); EngineHost.Step(1); return; }
+                if (Shown(b) && b.interactable && Label(go) == name) { b.onClick.Invoke(); EngineHost.Step(1); return; }
             }
             Console.WriteLine("Error: no active button or toggle " + name);
         }

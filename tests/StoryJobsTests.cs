@@ -46,6 +46,9 @@ namespace Tests
             Launch();
             Run("touch 640 360", "wait 2");
             Hides("Text XpLevel: Seedling");
+            Hides("Button Backpack: Backpack");
+            Example.Host.Execute("click Backpack");
+            Assert.Contains("Error: no active button or toggle Backpack", Out);
             Run("wait 8");
             Assert.True(Distance("Guide", "GuideWPPlayer") < 1.5f);
             Shows("Text Line: Hello, traveller! I am the guide of this island.");
