@@ -228,14 +228,15 @@ namespace Example
     }
 
     // Stands in for an AnimatedPanel's clip curve: the panel's CanvasGroup alpha follows the clip's
-    // time, so a hidden panel is not drawn (and `screen` skips it).
+    // time, so a hidden panel is not drawn (and `screen` skips it) nor hit by touches.
     public class ClipAlpha : MonoBehaviour
     {
         void LateUpdate()
         {
             Animation anim = GetComponent<Animation>();
             AnimationState s = anim.clip != null ? anim[anim.clip.name] : null;
-            if (s != null) GetComponent<CanvasGroup>().alpha = Mathf.Clamp01(s.normalizedTime);
+            CanvasGroup g = GetComponent<CanvasGroup>();
+            if (s != null) g.blocksRaycasts = (g.alpha = Mathf.Clamp01(s.normalizedTime)) > 0f;
         }
     }
 

@@ -15,6 +15,8 @@ namespace Tests
         {
             Island();
             var player = Find("Player");
+            Run("hold 80 80 1");
+            Assert.Equal(Vector3.zero, player.position);
             Run("hold 640 600 1");
             Assert.True(player.position.z > 1.5f && Mathf.Abs(player.position.x) < 0.3f);
             Run("hold 1000 360 1");
@@ -33,6 +35,8 @@ namespace Tests
         public void Job12_TapWalksToTheGroundPointWithAMarker()
         {
             Island();
+            Run("touch 80 80");
+            Assert.Equal(PlayerMovementController.MovementMode.Hold, Mode);
             Run("touch 400 250");
             Assert.Equal(PlayerMovementController.MovementMode.Tap, Mode);
             var marker = Find("Reticule(Clone)").position;

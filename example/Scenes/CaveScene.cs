@@ -23,6 +23,7 @@ namespace Example
             cam.gameObject.SetActive(false);
             Kit.Add<FirstPersonPlayer>(cam.gameObject);
             cam.gameObject.SetActive(true);
+            Kit.Add<UnityEngine.EventSystems.EventSystem>("EventSystem", null);
 
             AudioSource ambience = Kit.Add<AudioSource>("CaveAmbience", null);
             ambience.clip = Kit.Clip("cave_ambience", 60f);
@@ -35,7 +36,9 @@ namespace Example
             // The HUD first: the bookshelf's interaction and the player reach it through Instance.
             Canvas hudCanvas = Kit.Canvas("CaveHud", null, false);
             GameHud hud = Kit.Add<GameHud>(hudCanvas.gameObject);
-            Kit.Set(hud, "_BackButton", Kit.Button("Back", hudCanvas.transform, "Back", hud.Back));
+            Button back = Kit.Button("Back", hudCanvas.transform, "Back", hud.Back);
+            ((RectTransform)back.transform).anchoredPosition = new Vector2(-560, 300);
+            Kit.Set(hud, "_BackButton", back);
             hudCanvas.gameObject.SetActive(true);
 
             Bookshelf shelf = BuildBookshelfPanel(ambience);

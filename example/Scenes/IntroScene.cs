@@ -12,6 +12,7 @@ namespace Example
         public static void Build()
         {
             Kit.MainCamera(new Vector3(0, 5, -12), new Vector3(0, 5, 0));
+            Kit.Add<UnityEngine.EventSystems.EventSystem>("EventSystem", null);
 
             MotionPath path = Kit.Add<MotionPath>("BalloonPath", null);
             path.controlPoints = new[] { new Vector3(-6, 3, 0), new Vector3(0, 5, 2), new Vector3(6, 7, 0) };

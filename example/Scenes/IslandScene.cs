@@ -36,7 +36,8 @@ namespace Example
             s_world = world.transform;
             s_hud = hud.transform;
 
-            // Camera, player and guide.
+            // Camera, player and guide; the EventSystem that tells touches on the HUD from touches on the world.
+            Kit.Add<UnityEngine.EventSystems.EventSystem>("EventSystem", null);
             GameObject camGo = Kit.MainCamera(At(0, -8, 8), At(0, 1.5f)).gameObject;
             camGo.SetActive(false);
             var follow = Kit.Add<DungeonCrawlerCamera>(camGo);

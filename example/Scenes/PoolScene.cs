@@ -21,6 +21,7 @@ namespace Example
         public static void Build()
         {
             Kit.MainCamera(new Vector3(0, 8, -6), Vector3.zero);
+            Kit.Add<UnityEngine.EventSystems.EventSystem>("EventSystem", null);
             Kit.Vfx(null);
             RippleSharp ripples = Kit.Add<RippleSharp>("Water", null);
 
