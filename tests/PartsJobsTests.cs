@@ -14,14 +14,6 @@ namespace Tests
 {
     public class PartsJobsTests : World
     {
-        // What the engine does after the camera renders: each enabled filter draws the frame through itself.
-        static void Render(Camera camera)
-        {
-            foreach (var effect in camera.GetComponents<ImageEffectBase>().Where(e => e.enabled))
-                effect.GetType().GetMethod("OnRenderImage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(effect, new object[] { new RenderTexture(8, 8, 0), new RenderTexture(8, 8, 0) });
-        }
-
         static T Filter<T>(Camera camera, string shader) where T : ImageEffectBase
         {
             var effect = camera.gameObject.AddComponent<T>();
@@ -43,7 +35,6 @@ namespace Tests
             var broken = Filter<SepiaToneEffect>(camera, "Hidden/Broken");
             broken.shader.isSupported = false;
             EngineHost.Step(1);
-            Render(camera);
             Assert.False(broken.enabled);
             var materials = Graphics.Blits.Select(b => b.mat).ToArray();
             Assert.Equal(new[] { "Hidden/Grayscale", "Hidden/Ramp", "Hidden/Sepia", "Hidden/Twirl", "Hidden/Vortex" }, materials.Select(m => m.shader.name));
@@ -54,7 +45,7 @@ namespace Tests
             gray.enabled = false;
             Assert.False(materials[0]);
             gray.enabled = true;
-            Render(camera);
+            EngineHost.Step(1);
             Assert.True(Graphics.Blits.Last(b => b.mat.shader.name == "Hidden/Grayscale").mat);
             SystemInfo.supportsImageEffects = false;
             var late = Filter<TwirlEffect>(camera, "Hidden/Twirl");

@@ -101,6 +101,7 @@ namespace UnityEngine
 				if (c.m_OnEnabled) Safely(c.EngineUpdate);
 			foreach (Component c in s_Components.ToArray())
 				if (c.m_OnEnabled && c.m_Started) Send(c, "LateUpdate");
+			RenderCameras();
 			s_InEndOfFrame = true;
 			try
 			{
@@ -111,6 +112,22 @@ namespace UnityEngine
 			}
 			finally { s_InEndOfFrame = false; }
 			Compact();
+		}
+
+		// Each enabled camera renders after LateUpdate; then the enabled components on it filter the image.
+		static void RenderCameras()
+		{
+			foreach (Component c in s_Components.ToArray())
+			{
+				if (!(c is Camera) || !c.m_OnEnabled) continue;
+				object[] images = { new RenderTexture(Screen.width, Screen.height, 24), new RenderTexture(Screen.width, Screen.height, 24) };
+				foreach (Component f in c.m_GameObject.m_Components.ToArray())
+				{
+					MethodInfo m = f.m_OnEnabled && f.m_Started ? FindMessage(f.GetType(), "OnRenderImage", 2) : null;
+					try { m?.Invoke(f, images); }
+					catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+				}
+			}
 		}
 
 		static void RunStarts()
