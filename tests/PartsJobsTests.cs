@@ -96,7 +96,7 @@ namespace Tests
             view.SetActive(false);
             view.AddComponent<Image>();
             var snap = view.AddComponent<SnapScrollRect>();
-            snap.vertical = snap.inertia = false;
+            snap.vertical = false;
             snap.content = (RectTransform)Ui("Items", view.transform, 1600, 100);
             for (var i = 0; i < 4; i++) Ui("Item" + i, snap.content, 400, 100);
             var field = Kit.Input("Field", canvas);

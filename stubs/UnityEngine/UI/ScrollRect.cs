@@ -20,7 +20,8 @@ namespace UnityEngine.UI
         [NonSerialized] private bool m_Dragging;
 
         public Vector2 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public float horizontalNormalizedPosition { get => m_HorizontalNormalizedPosition; set => m_HorizontalNormalizedPosition = value; }
+        // Setting the position stops the motion, as in the engine.
+        public float horizontalNormalizedPosition { get => m_HorizontalNormalizedPosition; set { m_HorizontalNormalizedPosition = value; m_Velocity = Vector2.zero; } }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
