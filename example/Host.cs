@@ -98,6 +98,7 @@ namespace Example
             if (s && s.enabled) return "Slider " + go.name + ": " + s.value.ToString("0.##", Inv);
             Image img = go.GetComponent<Image>();
             if (img && img.enabled && img.fillAmount < 1f) return "Bar " + go.name + ": " + (img.fillAmount * 100).ToString("0", Inv) + "%";
+            if (img && img.enabled && img.sprite != null) return "Image " + go.name + ": " + img.sprite.name;
             Text t = go.GetComponent<Text>();
             if (t && t.enabled && !IsPart(go)) return "Text " + go.name + ": " + t.text.Replace("\n", " / ");
             return null;

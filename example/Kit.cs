@@ -221,6 +221,14 @@ namespace Example
             Button("No", popup._Canvas.transform, "No", popup.No);
         }
 
+        // A named one-pixel sprite standing in for an icon or a portrait.
+        public static Sprite Icon(string name)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
         public static AudioClip Clip(string name, float seconds)
         {
             return AudioClip.Create(name, Mathf.Max(1, (int)(seconds * 44100)), 1, 44100, false);

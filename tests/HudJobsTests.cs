@@ -91,7 +91,7 @@ namespace Tests
             Island();
             Run("walk GuideTalk", "click Continue", "click Continue");
             var icon = Find("ItemFoundIcon").GetComponent<RectTransform>();
-            Assert.Equal("Candle", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            Shows("Image ItemFoundIcon: Candle");
             Run("wait 2");
             Assert.False(icon.gameObject.activeSelf);
             var backpack = Find("Backpack").GetComponent<RectTransform>();

@@ -14,6 +14,7 @@ namespace Tests
             Island();
             Run("walk GuideTalk");
             Shows("Text Speaker: Guide");
+            Shows("Image Portrait: Guide");
             Shows("Text Line: Welcome to my hut, Ann.");
             Run("click Continue", "click Continue", "click Continue", "click Continue");
             Assert.Contains(ItemType.Hammer, Session.Story.inventory);

@@ -358,7 +358,7 @@ namespace Example
             foundAnim._canvasRectTransform = canvasRect;
             foundAnim._backpackRectTransform = backpack.rectTransform;
             foundAnim._itemImage = Kit.Image("ItemFoundIcon", found.transform, false);
-            foundAnim._itemFoundInfoList = Tools.Select(t => new ItemFoundAnimation.ItemFoundInfo { itemType = t, sprite = Icon(t.ToString()) }).ToList();
+            foundAnim._itemFoundInfoList = Tools.Select(t => new ItemFoundAnimation.ItemFoundInfo { itemType = t, sprite = Kit.Icon(t.ToString()) }).ToList();
 
             BuildCheckIn();
             Kit.YesNo(s_hud);
@@ -467,7 +467,7 @@ namespace Example
             UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, pin.Select);
             pin._Name = pinName;
             pin._Description = description;
-            pin._Icon = Icon(name);
+            pin._Icon = Kit.Icon(name);
             pin._LocationWP = Kit.Obj(name + "WP", s_world, location).transform;
             pin._IconImage = button.GetComponent<Image>();
             pin._LabelText = button.GetComponentInChildren<Text>();
@@ -576,14 +576,6 @@ namespace Example
             box.size = size;
             box.isTrigger = trigger;
             return box;
-        }
-
-        // A named one-pixel sprite standing in for an icon.
-        static Sprite Icon(string name)
-        {
-            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-            sprite.name = name;
-            return sprite;
         }
 
         static GameObject Prefab(string name, bool ui = false)

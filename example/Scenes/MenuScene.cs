@@ -75,7 +75,7 @@ namespace Example
             }
             panel._ResponseButtons = replies.ToArray();
             foreach (string who in new[] { "Guide", "Player" })
-                panel._Portraits.Add(new CharacterPortrait { Name = who, Portrait = null });
+                panel._Portraits.Add(new CharacterPortrait { Name = who, Portrait = Kit.Icon(who) });
             canvas.gameObject.SetActive(true);
         }
     }
