@@ -97,7 +97,10 @@ namespace Example
             Slider s = go.GetComponent<Slider>();
             if (s && s.enabled) return "Slider " + go.name + ": " + s.value.ToString("0.##", Inv);
             Image img = go.GetComponent<Image>();
-            if (img && img.enabled && img.fillAmount < 1f) return "Bar " + go.name + ": " + (img.fillAmount * 100).ToString("0", Inv) + "%";
+            // The XP bar's fill shows by its width within the bar's own width.
+            XpBar xp = go.transform.parent ? go.transform.parent.GetComponent<XpBar>() : null;
+            if (img && img.enabled && xp && xp._FillBarImage == img) return Bar(go, img.rectTransform.sizeDelta.x / ((RectTransform)xp.transform).sizeDelta.x);
+            if (img && img.enabled && img.fillAmount < 1f) return Bar(go, img.fillAmount);
             if (img && img.enabled && img.sprite != null) return "Image " + go.name + ": " + img.sprite.name;
             Text t = go.GetComponent<Text>();
             if (t && t.enabled && !IsPart(go)) return "Text " + go.name + ": " + t.text.Replace("\n", " / ");
@@ -110,6 +113,8 @@ namespace Example
             Image i = b ? b.GetComponent<Image>() : null;
             return b && b.enabled && (!i || i.enabled);
         }
+
+        static string Bar(GameObject go, float fill) { return "Bar " + go.name + ": " + (fill * 100).ToString("0", Inv) + "%"; }
 
         static string Label(GameObject go, string prefix = "")
         {

@@ -196,6 +196,7 @@ namespace Example
             bar._FillBarImage = Image("XpFill", barGo.transform);
             bar._FillBarImage.rectTransform.sizeDelta = new Vector2(300, 20);
             ((RectTransform)barGo.transform).anchoredPosition = new Vector2(-400, 320);
+            ((RectTransform)barGo.transform).sizeDelta = new Vector2(300, 20);
 
             GameObject factoryGo = UI("XpRewards", c, false);
             XpRewardFactory factory = factoryGo.AddComponent<XpRewardFactory>();

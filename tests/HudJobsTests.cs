@@ -106,6 +106,7 @@ namespace Tests
             Session.Player.xp = 10;
             Run("click Backpack", "wait 1", "click ItemQuestLog", "wait 1", "click QuestItem(Clone)", "click QuestComplete", "click Yes", "wait 0.2");
             Assert.NotEmpty(XpRewardFactory.Instance.ActiveRewards);
+            Shows("Bar XpFill: 10%");
             var printed = Run("wait 4");
             Assert.Equal((1, 10), (Session.Player.level, Session.Player.xp));
             Assert.Contains("Sound: 0024_success_cue_04", printed);
