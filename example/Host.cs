@@ -29,6 +29,9 @@ namespace Example
             EngineHost.RegisterScene("pool", PoolScene.Build);
             EngineHost.RegisterScene("treehouse", TreeHouseScene.Build);
             EngineHost.RegisterPrefab("prefabs/LoadingScreen", LoadingScreenPrefab.Build());
+            // EVNOVIA_LAUNCH_NOTIFICATION=PROFILE: the app starts from a tap on that profile's notification.
+            string launch = Environment.GetEnvironmentVariable("EVNOVIA_LAUNCH_NOTIFICATION");
+            if (!string.IsNullOrEmpty(launch)) UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification(null, null, 0, null, launch);
             EngineHost.LoadFirstScene("menu");
             EngineHost.Step(3);
         }

@@ -158,8 +158,9 @@ namespace Tests
             Assert.Equal("intro", Session.Notifications.CurrentlySet["guide"]);
             Run("pause");
             File.WriteAllText(settings, "{\"EnableNotifications\": false}");
-            UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification("Hi", "Come back", 1, null, "guide");
+            Environment.SetEnvironmentVariable("EVNOVIA_LAUNCH_NOTIFICATION", "guide");
             var printed = Launch();
+            Environment.SetEnvironmentVariable("EVNOVIA_LAUNCH_NOTIFICATION", null);
             Assert.Contains("Notification: cancelled id=1", printed);
             Assert.Contains("Analytics: Notification clicked {Profile=guide}", printed);
             Assert.Empty(Session.Notifications.CurrentlySet);
