@@ -254,7 +254,7 @@ namespace Example
         }
 
         // Holds a touch 250 px from the player toward NAME on the screen until the player is within
-        // reach of it, stops moving for a second, or 30 s pass.
+        // reach of it (inside its trigger, if it has one), stops moving for a second, or 30 s pass.
         static void Walk(string name)
         {
             GameObject target = Find(name), player = PlayerObject();
@@ -262,7 +262,8 @@ namespace Example
             Camera cam = Camera.main;
             bool down = false;
             Vector3 last = player.transform.position;
-            float still = 0, reach = 1.2f;
+            Collider trigger = target.GetComponent<Collider>(), body = player.GetComponent<Collider>();
+            float still = 0, reach = trigger && trigger.isTrigger && body ? Mathf.Min(trigger.bounds.extents.x, trigger.bounds.extents.z) + body.bounds.extents.x : 1.2f;
             for (float t = 0; t < 30f; t += EngineHost.FrameLength)
             {
                 if (!target || !player || Flat(player.transform.position, Centre(target)) < reach) break;

@@ -20,7 +20,7 @@ namespace Tests
         public void Job17_RocksNeedTheHammerAndCrackIntoACrystal()
         {
             Island();
-            Run("tap Rock2");
+            Run("walk Rock2");
             Shows("Text Line: You need a hammer to crack this rock.");
             Finish();
             var camera = Camera.main.transform;

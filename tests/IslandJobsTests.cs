@@ -87,6 +87,7 @@ namespace Tests
             Assert.True(Find("MailboxFlag").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Raised"));
             Shows("Text Line: You have mail!");
             var guide = Find("Guide");
+            Run("wait 1");
             Assert.True(guide.GetComponent<Animator>().GetBool("isTalking"));
             Assert.True(Vector3.Dot(guide.forward, (Find("Player").position - guide.position).normalized) > 0.9f);
             Run("click Continue", "click Continue", "walk TreeHouseDoor");
