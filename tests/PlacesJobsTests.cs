@@ -26,7 +26,7 @@ namespace Tests
             Shows("Text Line: This is the cave of stories.");
             Finish();
             Run("tap Bookshelf", "wait 2");
-            Assert.Equal(90f, Camera.main.fieldOfView);
+            Assert.Equal(40f, Camera.main.fieldOfView);
             Shows("Text Line: Pick a story to listen to.");
             Finish();
             var list = Screen().Where(l => l.StartsWith("Button StoryPreview") || l.StartsWith("Text Preview")).ToArray();
@@ -124,6 +124,7 @@ namespace Tests
             Assert.Equal(DateTime.Today, Session.Pool.LastXpAward.Date);
             Run("wait 2");
             Assert.Equal(50, Session.Player.xp);
+            Shows("Bar XpFill: 50%");
             Run("click Back", "click Exercise1", "hold 640 360 2.2", "wait 2.2", "touch 640 360", "wait 1", "hold 640 360 3", "wait 22");
             Assert.Equal(2, Out.Split("Pool Exercise Completed").Length - 1);
             Assert.Equal(50, Session.Player.xp);

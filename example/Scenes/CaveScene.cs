@@ -48,7 +48,7 @@ namespace Example
             shelfObject.layer = LayerMask.NameToLayer("InteractiveElement");
             Kit.Obj("SelectionBillboard", shelfObject.transform, new Vector3(0, 3.2f, 5));
             Kit.Add<BoxCollider>(shelfObject).size = new Vector3(2, 3, 0.5f);
-            Kit.Add<BookshelfInteraction>(shelfObject)._Bookshelf = shelf;
+            Kit.Set(Kit.Add<BookshelfInteraction>(shelfObject), "_Bookshelf", shelf, "_CameraFov", 40f);
             shelfObject.SetActive(true);
         }
 
