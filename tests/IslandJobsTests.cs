@@ -35,7 +35,7 @@ namespace Tests
         public void Job12_TapWalksToTheGroundPointWithAMarker()
         {
             Island();
-            Run("touch 80 80");
+            Assert.Contains("Sound: sfx_backpack_open", Run("touch 80 80"));
             Assert.Equal(PlayerMovementController.MovementMode.Hold, Mode);
             Run("touch 400 250");
             Assert.Equal(PlayerMovementController.MovementMode.Tap, Mode);

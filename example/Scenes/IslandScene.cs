@@ -349,6 +349,7 @@ namespace Example
                 itemButtons.Add(item);
             }
             inventory._inventoryItemButtons = itemButtons.ToArray();
+            backpack.transform.SetSiblingIndex(s_hud.childCount - 1); // drawn over its items, which slide out from behind it
 
             // XP bar, reward orbs and the item-found icon.
             Kit.XpHud(canvas)._FillAnimSpeed = 50f;
