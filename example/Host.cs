@@ -29,6 +29,9 @@ namespace Example
             EngineHost.RegisterScene("pool", PoolScene.Build);
             EngineHost.RegisterScene("treehouse", TreeHouseScene.Build);
             EngineHost.RegisterPrefab("prefabs/LoadingScreen", LoadingScreenPrefab.Build());
+            // EVNOVIA_LAUNCH_NOTIFICATION=PROFILE: the app starts from a tap on that profile's notification.
+            string launch = Environment.GetEnvironmentVariable("EVNOVIA_LAUNCH_NOTIFICATION");
+            if (!string.IsNullOrEmpty(launch)) UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification(null, null, 0, null, launch);
             EngineHost.LoadFirstScene("menu");
             EngineHost.Step(3);
         }
@@ -89,7 +92,7 @@ namespace Example
         static string Describe(GameObject go)
         {
             Button b = go.GetComponent<Button>();
-            if (b && b.enabled) return "Button " + go.name + ": " + Label(go) + (b.interactable ? "" : " (disabled)");
+            if (Shown(b)) return "Button " + go.name + ": " + Label(go) + (b.interactable ? "" : " (disabled)");
             Toggle tg = go.GetComponent<Toggle>();
             if (tg && tg.enabled) return "Toggle " + go.name + ": " + (tg.isOn ? "on" : "off") + Label(go, " ");
             InputField f = go.GetComponent<InputField>();
@@ -97,11 +100,24 @@ namespace Example
             Slider s = go.GetComponent<Slider>();
             if (s && s.enabled) return "Slider " + go.name + ": " + s.value.ToString("0.##", Inv);
             Image img = go.GetComponent<Image>();
-            if (img && img.enabled && img.fillAmount < 1f) return "Bar " + go.name + ": " + (img.fillAmount * 100).ToString("0", Inv) + "%";
+            // The XP bar's fill shows by its width within the bar's own width.
+            XpBar xp = go.transform.parent ? go.transform.parent.GetComponent<XpBar>() : null;
+            if (img && img.enabled && xp && xp._FillBarImage == img) return Bar(go, img.rectTransform.sizeDelta.x / ((RectTransform)xp.transform).sizeDelta.x);
+            if (img && img.enabled && img.fillAmount < 1f) return Bar(go, img.fillAmount);
+            if (img && img.enabled && img.sprite != null) return "Image " + go.name + ": " + img.sprite.name;
             Text t = go.GetComponent<Text>();
             if (t && t.enabled && !IsPart(go)) return "Text " + go.name + ": " + t.text.Replace("\n", " / ");
             return null;
         }
+
+        // A button is drawn and hit by a touch only while its own Image is enabled (HideHud disables it).
+        static bool Shown(Button b)
+        {
+            Image i = b ? b.GetComponent<Image>() : null;
+            return b && b.enabled && (!i || i.enabled);
+        }
+
+        static string Bar(GameObject go, float fill) { return "Bar " + go.name + ": " + (fill * 100).ToString("0", Inv) + "%"; }
 
         static string Label(GameObject go, string prefix = "")
         {
@@ -150,7 +166,7 @@ namespace Example
             {
                 if (go.name != name) continue;
                 Button b = go.GetComponent<Button>();
-                if (b && b.enabled && b.interactable) { b.onClick.Invoke(); EngineHost.Step(1); return; }
+                if (Shown(b) && b.interactable) { b.onClick.Invoke(); EngineHost.Step(1); return; }
                 Toggle t = go.GetComponent<Toggle>();
                 if (t && t.enabled && t.interactable) { t.isOn = !t.isOn; EngineHost.Step(1); return; }
             }
@@ -158,7 +174,7 @@ namespace Example
             foreach (GameObject go in Objects())
             {
                 Button b = go.GetComponent<Button>();
-                if (b && b.enabled && b.interactable && Label(go) == name) { b.onClick.Invoke(); EngineHost.Step(1); return; }
+                if (Shown(b) && b.interactable && Label(go) == name) { b.onClick.Invoke(); EngineHost.Step(1); return; }
             }
             Console.WriteLine("Error: no active button or toggle " + name);
         }
@@ -238,7 +254,7 @@ namespace Example
         }
 
         // Holds a touch 250 px from the player toward NAME on the screen until the player is within
-        // reach of it, stops moving for a second, or 30 s pass.
+        // reach of it (inside its trigger, if it has one), stops moving for a second, or 30 s pass.
         static void Walk(string name)
         {
             GameObject target = Find(name), player = PlayerObject();
@@ -246,7 +262,8 @@ namespace Example
             Camera cam = Camera.main;
             bool down = false;
             Vector3 last = player.transform.position;
-            float still = 0, reach = 1.2f;
+            Collider trigger = target.GetComponent<Collider>(), body = player.GetComponent<Collider>();
+            float still = 0, reach = trigger && trigger.isTrigger && body ? Mathf.Min(trigger.bounds.extents.x, trigger.bounds.extents.z) + body.bounds.extents.x : 1.2f;
             for (float t = 0; t < 30f; t += EngineHost.FrameLength)
             {
                 if (!target || !player || Flat(player.transform.position, Centre(target)) < reach) break;

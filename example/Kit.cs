@@ -196,6 +196,7 @@ namespace Example
             bar._FillBarImage = Image("XpFill", barGo.transform);
             bar._FillBarImage.rectTransform.sizeDelta = new Vector2(300, 20);
             ((RectTransform)barGo.transform).anchoredPosition = new Vector2(-400, 320);
+            ((RectTransform)barGo.transform).sizeDelta = new Vector2(300, 20);
 
             GameObject factoryGo = UI("XpRewards", c, false);
             XpRewardFactory factory = factoryGo.AddComponent<XpRewardFactory>();
@@ -221,6 +222,14 @@ namespace Example
             Button("No", popup._Canvas.transform, "No", popup.No);
         }
 
+        // A named one-pixel sprite standing in for an icon or a portrait.
+        public static Sprite Icon(string name)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
         public static AudioClip Clip(string name, float seconds)
         {
             return AudioClip.Create(name, Mathf.Max(1, (int)(seconds * 44100)), 1, 44100, false);
@@ -228,14 +237,15 @@ namespace Example
     }
 
     // Stands in for an AnimatedPanel's clip curve: the panel's CanvasGroup alpha follows the clip's
-    // time, so a hidden panel is not drawn (and `screen` skips it).
+    // time, so a hidden panel is not drawn (and `screen` skips it) nor hit by touches.
     public class ClipAlpha : MonoBehaviour
     {
         void LateUpdate()
         {
             Animation anim = GetComponent<Animation>();
             AnimationState s = anim.clip != null ? anim[anim.clip.name] : null;
-            if (s != null) GetComponent<CanvasGroup>().alpha = Mathf.Clamp01(s.normalizedTime);
+            CanvasGroup g = GetComponent<CanvasGroup>();
+            if (s != null) g.blocksRaycasts = (g.alpha = Mathf.Clamp01(s.normalizedTime)) > 0f;
         }
     }
 

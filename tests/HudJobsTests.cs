@@ -92,13 +92,13 @@ namespace Tests
             Island();
             Run("walk GuideTalk", "click Continue", "click Continue");
             var icon = Find("ItemFoundIcon").GetComponent<RectTransform>();
-            Assert.Equal("Net", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            Shows("Image ItemFoundIcon: Net");
             Run("wait 2");
             Assert.False(icon.gameObject.activeSelf);
             var backpack = Find("Backpack").GetComponent<RectTransform>();
             Assert.True(Vector2.Distance(icon.anchoredPosition, backpack.anchoredPosition) < 5f);
             Run("click Continue");
-            Assert.Equal("Hammer", icon.GetComponent<UnityEngine.UI.Image>().sprite?.name);
+            Shows("Image ItemFoundIcon: Hammer");
         }
 
         [Fact]
@@ -109,6 +109,7 @@ namespace Tests
             Session.Player.xp = 10;
             Run("click Backpack", "wait 1", "click ItemQuestLog", "wait 1", "click QuestItem(Clone)", "click QuestComplete", "click Yes", "wait 0.2");
             Assert.NotEmpty(XpRewardFactory.Instance.ActiveRewards);
+            Shows("Bar XpFill: 10%");
             var printed = Run("wait 4");
             Assert.Equal((1, 10), (Session.Player.level, Session.Player.xp));
             Assert.Contains("Sound: 0024_success_cue_04", printed);
@@ -162,8 +163,9 @@ namespace Tests
             Run("pause");
             Assert.Contains("Notification: cancelled id=1", Launch());
             File.WriteAllText(settings, "{\"EnableNotifications\": false}");
-            UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification("Hi", "Come back", 1, null, "guide");
+            Environment.SetEnvironmentVariable("EVNOVIA_LAUNCH_NOTIFICATION", "guide");
             var printed = Launch();
+            Environment.SetEnvironmentVariable("EVNOVIA_LAUNCH_NOTIFICATION", null);
             Assert.Contains("Notification: cancelled id=1", printed);
             Assert.Contains("Analytics: Notification clicked {Profile=guide}", printed);
             Assert.Empty(Session.Notifications.CurrentlySet);

@@ -15,6 +15,8 @@ namespace Tests
         {
             Island();
             var player = Find("Player");
+            Run("hold 80 80 1");
+            Assert.Equal(Vector3.zero, player.position);
             Run("hold 640 600 1");
             Assert.True(player.position.z > 1.5f && Mathf.Abs(player.position.x) < 0.3f);
             Run("hold 1000 360 1");
@@ -33,6 +35,8 @@ namespace Tests
         public void Job12_TapWalksToTheGroundPointWithAMarker()
         {
             Island();
+            Assert.Contains("Sound: sfx_backpack_open", Run("touch 80 80"));
+            Assert.Equal(PlayerMovementController.MovementMode.Hold, Mode);
             Run("touch 400 250");
             Assert.Equal(PlayerMovementController.MovementMode.Tap, Mode);
             var marker = Find("Reticule(Clone)").position;
@@ -83,6 +87,7 @@ namespace Tests
             Assert.True(Find("MailboxFlag").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Raised"));
             Shows("Text Line: You have mail!");
             var guide = Find("Guide");
+            Run("wait 1");
             Assert.True(guide.GetComponent<Animator>().GetBool("isTalking"));
             Assert.True(Vector3.Dot(guide.forward, (Find("Player").position - guide.position).normalized) > 0.9f);
             Run("click Continue", "click Continue", "walk TreeHouseDoor");

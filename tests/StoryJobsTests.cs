@@ -14,6 +14,7 @@ namespace Tests
             Island();
             Run("walk GuideTalk");
             Shows("Text Speaker: Guide");
+            Shows("Image Portrait: Guide");
             Shows("Text Line: Welcome to my hut, Ann.");
             Run(Enumerable.Repeat("click Continue", 10).ToArray());
             Assert.Contains(ItemType.Hammer, Session.Story.inventory);
@@ -46,6 +47,9 @@ namespace Tests
             Launch();
             Run("touch 640 360", "wait 2");
             Hides("Text XpLevel: Seedling");
+            Hides("Button Backpack: Backpack");
+            Example.Host.Execute("click Backpack");
+            Assert.Contains("Error: no active button or toggle Backpack", Out);
             Run("wait 8");
             Assert.True(Distance("Guide", "GuideWPPlayer") < 1.5f);
             Shows("Text Line: Hello, traveller! I am the guide of this island.");

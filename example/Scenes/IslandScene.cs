@@ -36,7 +36,8 @@ namespace Example
             s_world = world.transform;
             s_hud = hud.transform;
 
-            // Camera, player and guide.
+            // Camera, player and guide; the EventSystem that tells touches on the HUD from touches on the world.
+            Kit.Add<UnityEngine.EventSystems.EventSystem>("EventSystem", null);
             GameObject camGo = Kit.MainCamera(At(0, -8, 8), At(0, 1.5f)).gameObject;
             camGo.SetActive(false);
             var follow = Kit.Add<DungeonCrawlerCamera>(camGo);
@@ -348,6 +349,7 @@ namespace Example
                 itemButtons.Add(item);
             }
             inventory._inventoryItemButtons = itemButtons.ToArray();
+            backpack.transform.SetSiblingIndex(s_hud.childCount - 1); // drawn over its items, which slide out from behind it
 
             // XP bar, reward orbs and the item-found icon.
             Kit.XpHud(canvas)._FillAnimSpeed = 50f;
@@ -357,7 +359,7 @@ namespace Example
             foundAnim._canvasRectTransform = canvasRect;
             foundAnim._backpackRectTransform = backpack.rectTransform;
             foundAnim._itemImage = Kit.Image("ItemFoundIcon", found.transform, false);
-            foundAnim._itemFoundInfoList = Tools.Select(t => new ItemFoundAnimation.ItemFoundInfo { itemType = t, sprite = Icon(t.ToString()) }).ToList();
+            foundAnim._itemFoundInfoList = Tools.Select(t => new ItemFoundAnimation.ItemFoundInfo { itemType = t, sprite = Kit.Icon(t.ToString()) }).ToList();
 
             BuildCheckIn();
             Kit.YesNo(s_hud);
@@ -466,7 +468,7 @@ namespace Example
             UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, pin.Select);
             pin._Name = pinName;
             pin._Description = description;
-            pin._Icon = Icon(name);
+            pin._Icon = Kit.Icon(name);
             pin._LocationWP = Kit.Obj(name + "WP", s_world, location).transform;
             pin._IconImage = button.GetComponent<Image>();
             pin._LabelText = button.GetComponentInChildren<Text>();
@@ -575,14 +577,6 @@ namespace Example
             box.size = size;
             box.isTrigger = trigger;
             return box;
-        }
-
-        // A named one-pixel sprite standing in for an icon.
-        static Sprite Icon(string name)
-        {
-            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-            sprite.name = name;
-            return sprite;
         }
 
         static GameObject Prefab(string name, bool ui = false)

@@ -21,6 +21,7 @@ namespace Example
         public static void Build()
         {
             Kit.MainCamera(new Vector3(0, 8, -6), Vector3.zero);
+            Kit.Add<UnityEngine.EventSystems.EventSystem>("EventSystem", null);
             Kit.Vfx(null);
             RippleSharp ripples = Kit.Add<RippleSharp>("Water", null);
 
@@ -41,7 +42,7 @@ namespace Example
 
             Canvas canvas = Kit.Canvas("PoolHud", null, false);
             Transform c = canvas.transform;
-            Kit.XpHud(canvas);
+            Kit.XpHud(canvas)._FillAnimSpeed = 50f;
             GameObject hudGo = Kit.UI("Hud", c, false);
             GameHud hud = Kit.Add<GameHud>(hudGo);
             hud._Ripples = ripples;
