@@ -96,7 +96,6 @@ namespace Tests
             view.SetActive(false);
             view.AddComponent<Image>();
             var snap = view.AddComponent<SnapScrollRect>();
-            snap.vertical = false;
             snap.content = (RectTransform)Ui("Items", view.transform, 1600, 100);
             for (var i = 0; i < 4; i++) Ui("Item" + i, snap.content, 400, 100);
             var field = Kit.Input("Field", canvas);
@@ -137,6 +136,7 @@ namespace Tests
             EngineHost.KeyDown(KeyCode.Escape);
             EngineHost.Step(2);
             Assert.True(EscapeKeyHandler.HandleEscapeKeyUp());
+            Assert.True(TouchInput.IsOverUI(new Vector2(1140, 660)));
         }
 
         class Listener : MonoBehaviour { public void Ping() { } }
