@@ -119,7 +119,7 @@ namespace Tests
             Assert.Equal(1, snap.NearestItem);
             Assert.Equal(0.375f, snap.horizontalNormalizedPosition, 4);
             Run("touch 640 160");
-            Assert.True(field.isFocused);
+            Assert.Equal(field.gameObject, EventSystem.current.currentSelectedGameObject);
             link.onClick.Invoke();
             Assert.Contains("OpenURL: https://example.org/help", Out);
             EngineHost.ScreenSize(1920, 1080);

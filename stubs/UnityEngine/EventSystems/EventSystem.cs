@@ -9,34 +9,21 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
+        private const int k_DragThreshold = 10; // pixels
         private static readonly List<EventSystem> s_Systems = new List<EventSystem>();
-        public int pixelDragThreshold = 10;
-        [NonSerialized] private GameObject m_Selected;
         [NonSerialized] private Dictionary<int, PointerEventData> m_Pointers;
-        [NonSerialized] private bool m_Selecting;
 
         public static EventSystem current
         {
             get { s_Systems.RemoveAll(s => s == null); return s_Systems.Count > 0 ? s_Systems[0] : null; }
-            set { int i = s_Systems.IndexOf(value); if (i > 0) { s_Systems.RemoveAt(i); s_Systems.Insert(0, value); } }
         }
 
-        public GameObject currentSelectedGameObject => m_Selected;
-        public bool alreadySelecting => m_Selecting;
+        public GameObject currentSelectedGameObject { get; private set; }
 
         protected override void OnEnable() { if (!s_Systems.Contains(this)) s_Systems.Add(this); }
         protected override void OnDisable() { s_Systems.Remove(this); m_Pointers?.Clear(); }
 
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            if (m_Selecting || selected == m_Selected) return;
-            m_Selecting = true;
-            var data = new BaseEventData(this);
-            EventHandlers.Execute<IDeselectHandler>(m_Selected, h => h.OnDeselect(data));
-            m_Selected = selected;
-            EventHandlers.Execute<ISelectHandler>(m_Selected, h => h.OnSelect(data));
-            m_Selecting = false;
-        }
+        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
         /// <summary>Active raycast-target Graphics whose screen rectangle holds the position, topmost first.</summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -44,28 +31,19 @@ namespace UnityEngine.EventSystems
             raycastResults.Clear();
             var hits = new List<(Graphic g, List<int> order)>();
             foreach (var g in FindObjectsOfType<Graphic>())
-                if (g.raycastTarget && g.IsActive() && g.canvas != null && g.canvas.enabled && BlocksRaycasts(g.transform)
+                if (g.IsActive() && g.canvas != null && g.canvas.enabled && BlocksRaycasts(g.transform)
                     && UIGeometry.ScreenRect(g.rectTransform).Contains(eventData.position))
                     hits.Add((g, HierarchyOrder(g.transform)));
             hits.Sort((a, b) => CompareOrder(b.order, a.order));
             for (int i = 0; i < hits.Count; i++)
-                raycastResults.Add(new RaycastResult { gameObject = hits[i].g.gameObject, screenPosition = eventData.position, index = i, depth = hits[i].order.Count });
+                raycastResults.Add(new RaycastResult { gameObject = hits[i].g.gameObject });
         }
 
-        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
-
-        public bool IsPointerOverGameObject(int pointerId)
+        /// <summary>Whether the mouse pointer (finger 0) is over UI.</summary>
+        public bool IsPointerOverGameObject()
         {
-            Vector2 pos = Input.mousePosition;
-            if (pointerId >= 0)
-            {
-                bool found = false;
-                for (int i = 0; i < Input.touchCount && !found; i++)
-                    if (Input.GetTouch(i).fingerId == pointerId) { pos = Input.GetTouch(i).position; found = true; }
-                if (!found) return false;
-            }
             var hits = new List<RaycastResult>();
-            RaycastAll(new PointerEventData(this) { pointerId = pointerId, position = pos }, hits);
+            RaycastAll(new PointerEventData(this) { position = Input.mousePosition }, hits);
             return hits.Count > 0;
         }
 
@@ -108,15 +86,13 @@ namespace UnityEngine.EventSystems
         {
             var hits = new List<RaycastResult>();
             RaycastAll(e, hits);
-            e.pointerCurrentRaycast = hits.Count > 0 ? hits[0] : default(RaycastResult);
-            return e.pointerCurrentRaycast.gameObject;
+            return hits.Count > 0 ? hits[0].gameObject : null;
         }
 
         private void Press(int id, Vector2 pos)
         {
-            var e = new PointerEventData(this) { pointerId = id, position = pos, pressPosition = pos };
+            var e = new PointerEventData(this) { position = pos, pressPosition = pos };
             var go = Hit(e);
-            if (EventHandlers.Find<ISelectHandler>(go) != m_Selected) SetSelectedGameObject(null);
             e.pointerPress = EventHandlers.ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(e)) ?? EventHandlers.Find<IPointerClickHandler>(go);
             e.pointerDrag = EventHandlers.Find<IDragHandler>(go);
             m_Pointers[id] = e;
@@ -127,7 +103,7 @@ namespace UnityEngine.EventSystems
             if (!m_Pointers.TryGetValue(id, out var e)) return;
             e.delta = pos - e.position;
             e.position = pos;
-            if (e.pointerDrag != null && !e.dragging && (pos - e.pressPosition).sqrMagnitude >= pixelDragThreshold * pixelDragThreshold)
+            if (e.pointerDrag != null && !e.dragging && (pos - e.pressPosition).sqrMagnitude >= k_DragThreshold * k_DragThreshold)
             {
                 EventHandlers.Execute<IBeginDragHandler>(e.pointerDrag, h => h.OnBeginDrag(e));
                 e.dragging = true;

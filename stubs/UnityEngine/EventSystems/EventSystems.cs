@@ -11,8 +11,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
     public abstract class UIBehaviour : MonoBehaviour
     {
@@ -24,34 +22,20 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => enabled && gameObject.activeInHierarchy;
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        protected readonly EventSystem m_EventSystem;
-        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left = 0 }
-
-        public int pointerId;
         public Vector2 position;
         public Vector2 delta;
         public Vector2 pressPosition;
-        public InputButton button;
         public GameObject pointerPress;
         public GameObject pointerDrag;
         public bool dragging;
-        public RaycastResult pointerCurrentRaycast;
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public PointerEventData(EventSystem eventSystem) { }
     }
 
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public Vector2 screenPosition;
-        public int index;
-        public int depth;
     }
 
     /// <summary>Finds handlers as Unity's ExecuteEvents does: components of active, enabled behaviours.</summary>

@@ -10,16 +10,13 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
         [NonSerialized] private bool m_Fading, m_FadeUnscaled;
         [NonSerialized] private float m_FadeFrom, m_FadeTo, m_FadeElapsed, m_FadeDuration;
 
-        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => GetComponent<RectTransform>();
         public Canvas canvas => UIGeometry.CanvasOf(transform);
 
-        public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
-        public virtual void SetLayoutDirty() { }
+        // Nothing is drawn, so a request to redraw does nothing.
         public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
 
@@ -41,7 +38,6 @@ namespace UnityEngine.UI
             if (t >= 1f) m_Fading = false;
         }
 
-        protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
         protected override void OnDisable() { m_Fading = false; base.OnDisable(); } // the fade stops with the object, as Unity's does
     }
 
@@ -54,7 +50,7 @@ namespace UnityEngine.UI
         public virtual string text
         {
             get => m_Text;
-            set { value = value ?? string.Empty; if (m_Text == value) return; m_Text = value; SetVerticesDirty(); SetLayoutDirty(); }
+            set => m_Text = value ?? string.Empty;
         }
     }
 
@@ -63,7 +59,7 @@ namespace UnityEngine.UI
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
 
-        public Sprite sprite { get => m_Sprite; set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); } }
-        public float fillAmount { get => m_FillAmount; set { value = Mathf.Clamp01(value); if (m_FillAmount == value) return; m_FillAmount = value; SetVerticesDirty(); } }
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 }

@@ -1,28 +1,19 @@
 // Stand-in for Unity's UI controls (Selectable, Button, Toggle, ToggleGroup, Slider, InputField),
 // written from the scripts' calls. A host presses a control as a pointer would: OnPointerClick,
-// OnPointerDown/OnDrag (Slider), or sets isOn/value/text.
+// OnPointerDown/OnDrag (Slider), or sets isOn/value/text. Select makes it the EventSystem's selection.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour
     {
         [SerializeField] private bool m_Interactable = true;
         [SerializeField] private Graphic m_TargetGraphic;
 
         public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-        public bool interactable
-        {
-            get => m_Interactable;
-            set
-            {
-                m_Interactable = value;
-                var es = EventSystem.current;
-                if (!value && es != null && es.currentSelectedGameObject == gameObject) es.SetSelectedGameObject(null);
-            }
-        }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
 
         protected override void Awake() { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
 
@@ -36,19 +27,7 @@ namespace UnityEngine.UI
             return true;
         }
 
-        public virtual void Select()
-        {
-            var es = EventSystem.current;
-            if (es != null && !es.alreadySelecting) es.SetSelectedGameObject(gameObject);
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (IsInteractable() && EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-        }
-        public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnSelect(BaseEventData eventData) { }
-        public virtual void OnDeselect(BaseEventData eventData) { }
+        public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -59,7 +38,6 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
             if (IsActive() && IsInteractable()) onClick.Invoke();
         }
     }
@@ -102,7 +80,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable, IDragHandler
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
@@ -123,7 +101,7 @@ namespace UnityEngine.UI
             onValueChanged.Invoke(v);
         }
 
-        public override void OnPointerDown(PointerEventData eventData) { base.OnPointerDown(eventData); SetFromPointer(eventData); }
+        public virtual void OnPointerDown(PointerEventData eventData) => SetFromPointer(eventData);
         public virtual void OnDrag(PointerEventData eventData) => SetFromPointer(eventData);
 
         // Left to right across the slider's own screen rectangle.
@@ -137,41 +115,19 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-
         public Text textComponent;
         public Graphic placeholder;
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;
-        [NonSerialized] private bool m_Focused;
 
-        public bool isFocused => m_Focused;
-        public string text { get => m_Text; set => SetText(value, true); }
-
-        private void SetText(string value, bool sendCallback)
+        public string text
         {
-            value = value ?? string.Empty;
-            if (m_Text == value) return;
-            m_Text = value;
-            if (textComponent != null) textComponent.text = value;
-            if (placeholder != null) placeholder.enabled = value.Length == 0;
-            if (sendCallback) onValueChanged.Invoke(value);
+            get => m_Text;
+            set
+            {
+                m_Text = value ?? string.Empty;
+                if (textComponent != null) textComponent.text = m_Text;
+                if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
+            }
         }
-
-        public void ActivateInputField() { if (IsActive() && IsInteractable()) m_Focused = true; }
-
-        /// <summary>Ends editing: onEndEdit with the text, as when the keyboard closes.</summary>
-        public void DeactivateInputField()
-        {
-            if (!m_Focused) return;
-            m_Focused = false;
-            onEndEdit.Invoke(m_Text);
-        }
-
-        public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
-        public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
-        protected override void OnDisable() { DeactivateInputField(); base.OnDisable(); }
     }
 }
