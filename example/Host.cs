@@ -31,7 +31,7 @@ namespace Example
             EngineHost.RegisterPrefab("prefabs/LoadingScreen", LoadingScreenPrefab.Build());
             // EVNOVIA_LAUNCH_NOTIFICATION=PROFILE: the app starts from a tap on that profile's notification.
             string launch = Environment.GetEnvironmentVariable("EVNOVIA_LAUNCH_NOTIFICATION");
-            if (!string.IsNullOrEmpty(launch)) UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification(null, null, 0, null, launch);
+            if (!string.IsNullOrEmpty(launch)) UTNotifications.Manager.LaunchNotification = new UTNotifications.ReceivedNotification(launch);
             EngineHost.LoadFirstScene("menu");
             EngineHost.Step(3);
         }
@@ -234,8 +234,7 @@ namespace Example
 
         static GameObject PlayerObject()
         {
-            if (CharacterLookup.Instance && CharacterLookup.Instance.Player) return CharacterLookup.Instance.Player.gameObject;
-            return Objects().Find(go => go.CompareTag("Player"));
+            return CharacterLookup.Instance && CharacterLookup.Instance.Player ? CharacterLookup.Instance.Player.gameObject : null;
         }
 
         static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0; return Vector3.Distance(a, b); }

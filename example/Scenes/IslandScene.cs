@@ -89,7 +89,6 @@ namespace Example
         static Player BuildPlayer(DungeonCrawlerCamera follow)
         {
             GameObject go = Kit.Obj("Player", null, false);
-            go.tag = "Player";
             go.layer = LayerMask.NameToLayer("Player");
             var capsule = Kit.Add<CapsuleCollider>(go);
             capsule.radius = 0.35f;

@@ -1,7 +1,7 @@
 // Stand-in for the outside notifications package UTNotifications, written from its caller here
-// (NotificationManager). The phone's notification centre is kept in memory (it outlives an app run) and
-// prints what is scheduled or cancelled. The host names the notification that launched the app in
-// Manager.LaunchNotification before start; Initialize then raises OnInitialized and OnNotificationClicked.
+// (NotificationManager). The phone's notification centre prints what is scheduled or cancelled. The host
+// names the notification that launched the app in Manager.LaunchNotification before start; Initialize
+// then raises OnInitialized and OnNotificationClicked.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,20 +10,15 @@ namespace UTNotifications
 {
     public class ReceivedNotification
     {
-        public readonly string title, text, notificationProfile;
-        public readonly int id;
-        public readonly IDictionary<string, string> userData;
+        public readonly string notificationProfile;
+        public IDictionary<string, string> userData { get; }
 
-        public ReceivedNotification(string title, string text, int id, IDictionary<string, string> userData, string notificationProfile)
-        {
-            this.title = title; this.text = text; this.id = id; this.userData = userData; this.notificationProfile = notificationProfile;
-        }
+        public ReceivedNotification(string notificationProfile) { this.notificationProfile = notificationProfile; }
     }
 
     public class Manager : MonoBehaviour
     {
         private static Manager s_Instance;
-        private static readonly Dictionary<int, ReceivedNotification> s_Scheduled = new Dictionary<int, ReceivedNotification>();
         private static bool s_Enabled = true;
 
         /// <summary>Host: the notification the player tapped to start the app (used once).</summary>
@@ -63,13 +58,11 @@ namespace UTNotifications
         public void ScheduleNotificationRepeating(int triggerInSeconds, int intervalSeconds, string title, string text, int id,
             IDictionary<string, string> userData, string notificationProfile)
         {
-            s_Scheduled[id] = new ReceivedNotification(title, text, id, userData, notificationProfile);
             Console.WriteLine("Notification: scheduled id=" + id + " first=" + triggerInSeconds + "s every=" + intervalSeconds + "s title=" + title);
         }
 
         public void CancelNotification(int id)
         {
-            s_Scheduled.Remove(id);
             Console.WriteLine("Notification: cancelled id=" + id);
         }
     }
