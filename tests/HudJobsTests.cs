@@ -115,6 +115,7 @@ namespace Tests
             Assert.Contains("Sound: 0024_success_cue_04", printed);
             Assert.Contains("Analytics: Level Up {Level=1}", printed);
             Shows("Text XpLevel: Sapling");
+            Shows("Text XpProgress: 200XP");
             Shows("Text Line: Well done, Ann! You reached a new level.");
             Finish();
             Session.Player.xp = 150;

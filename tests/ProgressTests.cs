@@ -1,9 +1,8 @@
-// Rules of progress: quests, missions, XP levels.
+// Rules of progress: quests and missions.
 using System.Linq;
 using EvnoVia;
 using Example;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -104,39 +103,6 @@ namespace Tests
             var missions = Kit.Add<MissionManager>("Missions", null);
             missions.CompleteMission("N");
             Assert.Equal(MissionPhase.Completed, MissionManager.GetMissionPhase("N"));
-        }
-
-        static XpBar Bar()
-        {
-            var go = Kit.UI("Xp", null, false);
-            go.AddComponent<CanvasGroup>();
-            go.AddComponent<Animator>();
-            var bar = go.AddComponent<XpBar>();
-            bar._LevelValueText = Kit.Text("Level", go.transform);
-            bar._LevelUpText = Kit.Text("LevelUp", go.transform);
-            bar._ProgressText = Kit.Text("Progress", go.transform);
-            bar._FillBarImage = Kit.Image("Fill", go.transform);
-            bar._FillBarImage.rectTransform.sizeDelta = new Vector2(100, 10);
-            bar._FillAnimSpeed = 100;
-            go.SetActive(true);
-            return bar;
-        }
-
-        [Fact]
-        public void XpFillsTheBarAndRaisesTheLevel()
-        {
-            Story("Level Up!,Guide,,,You grew.\n");
-            var bar = Bar();
-            Assert.Equal(("Seedling", "100XP"), (bar._LevelValueText.text, bar._ProgressText.text));
-            bar.AddXP(120);
-            EngineHost.RunFor(0.5f);
-            Assert.Equal(50, bar._FillBarImage.rectTransform.sizeDelta.x, 0);
-            EngineHost.RunFor(0.6f);
-            Assert.Equal((1, 20), (Session.Player.level, Session.Player.xp));
-            Assert.Equal(("Sapling", "200XP"), (bar._LevelValueText.text, bar._ProgressText.text));
-            Assert.Contains("Analytics: Level Up {Level=1}", Out);
-            Assert.Contains("Sound: 0024_success_cue_04", Out);
-            Assert.Equal("Level Up!", StoryManager.Instance.LastConversationStarted);
         }
     }
 }
