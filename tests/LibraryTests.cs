@@ -84,10 +84,12 @@ namespace Tests
             Assert.Equal("Hello", table["Hello"]);
         }
 
+        static readonly Color Blue = new Color(0, 0, 1, 1);
+
         static Texture2D Strip()
         {
             var tex = new Texture2D(3, 1);
-            tex.SetPixels(new[] { Color.red, Color.green, Color.blue });
+            tex.SetPixels(new[] { Color.red, new Color(0, 1, 0, 1), Blue });
             tex.Apply();
             return tex;
         }
@@ -107,13 +109,13 @@ namespace Tests
             Assert.Equal((2, 1), (small.width, small.height));
             var px = small.GetPixels();
             AssertColor(Color.red, px[0]);
-            AssertColor(Color.blue, px[1]);
-            AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_NEAREST, 3f).GetPixels()[26]);
+            AssertColor(Blue, px[1]);
+            AssertColor(Blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_NEAREST, 3f).GetPixels()[26]);
 
             px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f / 3f).GetPixels();
             AssertColor(Color.red, px[0]);
             AssertColor(new Color(0f, 0.5f, 0.5f, 1f), px[1]);
-            AssertColor(Color.blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f).GetPixels()[11]);
+            AssertColor(Blue, GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_BILINEAR, 2f).GetPixels()[11]);
 
             px = GenericUtils.ResizeTexture(Strip(), GenericUtils.image_filter_type.IMAGE_FILTER_AVERAGE, 2f / 3f).GetPixels();
             AssertColor(Color.red, px[0]);
