@@ -195,6 +195,7 @@ namespace Example
             bar._LevelUpText = Text("XpLevelUp", barGo.transform, "Level up!");
             bar._FillBarImage = Image("XpFill", barGo.transform);
             bar._FillBarImage.rectTransform.sizeDelta = new Vector2(300, 20);
+            bar._FillAnimSpeed = 50f;
             ((RectTransform)barGo.transform).anchoredPosition = new Vector2(-400, 320);
             ((RectTransform)barGo.transform).sizeDelta = new Vector2(300, 20);
 

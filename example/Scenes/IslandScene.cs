@@ -351,7 +351,7 @@ namespace Example
             backpack.transform.SetSiblingIndex(s_hud.childCount - 1); // drawn over its items, which slide out from behind it
 
             // XP bar, reward orbs and the item-found icon.
-            Kit.XpHud(canvas)._FillAnimSpeed = 50f;
+            Kit.XpHud(canvas);
 
             GameObject found = Kit.UI("ItemFound", s_hud);
             var foundAnim = Kit.Add<ItemFoundAnimation>(found);

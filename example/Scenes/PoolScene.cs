@@ -42,7 +42,7 @@ namespace Example
 
             Canvas canvas = Kit.Canvas("PoolHud", null, false);
             Transform c = canvas.transform;
-            Kit.XpHud(canvas)._FillAnimSpeed = 50f;
+            Kit.XpHud(canvas);
             GameObject hudGo = Kit.UI("Hud", c, false);
             GameHud hud = Kit.Add<GameHud>(hudGo);
             hud._Ripples = ripples;
