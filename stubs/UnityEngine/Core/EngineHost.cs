@@ -112,11 +112,13 @@ namespace UnityEngine
 			foreach (Component c in s_Components.ToArray())
 			{
 				if (!(c is Camera) || !c.m_OnEnabled) continue;
-				object[] images = { new RenderTexture(Screen.width, Screen.height, 24), new RenderTexture(Screen.width, Screen.height, 24) };
+				object[] images = null; // made only when a component filters
 				foreach (Component f in c.m_GameObject.m_Components.ToArray())
 				{
 					MethodInfo m = f.m_OnEnabled && f.m_Started ? FindMessage(f.GetType(), "OnRenderImage", 2) : null;
-					try { m?.Invoke(f, images); }
+					if (m == null) continue;
+					images = images ?? new object[] { new RenderTexture(Screen.width, Screen.height, 24), new RenderTexture(Screen.width, Screen.height, 24) };
+					try { m.Invoke(f, images); }
 					catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 				}
 			}
