@@ -100,11 +100,14 @@ namespace Example
             Slider s = go.GetComponent<Slider>();
             if (s && s.enabled) return "Slider " + go.name + ": " + s.value.ToString("0.##", Inv);
             Image img = go.GetComponent<Image>();
-            // The XP bar's fill shows by its width within the bar's own width.
-            XpBar xp = go.transform.parent ? go.transform.parent.GetComponent<XpBar>() : null;
-            if (img && img.enabled && xp && xp._FillBarImage == img) return Bar(go, img.rectTransform.sizeDelta.x / ((RectTransform)xp.transform).sizeDelta.x);
-            if (img && img.enabled && img.fillAmount < 1f) return Bar(go, img.fillAmount);
-            if (img && img.enabled && img.sprite != null) return "Image " + go.name + ": " + img.sprite.name;
+            if (img && img.enabled)
+            {
+                // The XP bar's fill shows by its width within the bar's own width.
+                XpBar xp = go.transform.parent ? go.transform.parent.GetComponent<XpBar>() : null;
+                if (xp && xp._FillBarImage == img) return Bar(go, img.rectTransform.sizeDelta.x / ((RectTransform)xp.transform).sizeDelta.x);
+                if (img.fillAmount < 1f) return Bar(go, img.fillAmount);
+                if (img.sprite != null) return "Image " + go.name + ": " + img.sprite.name;
+            }
             Text t = go.GetComponent<Text>();
             if (t && t.enabled && !IsPart(go)) return "Text " + go.name + ": " + t.text.Replace("\n", " / ");
             return null;
