@@ -116,8 +116,8 @@ namespace Tests
             Assert.Null(Find("FireflyLightSad"));
             Run("click ItemCandle", "wait 1", "click FireflyButtonNumb", "wait 2");
             Finish();
-            Run("tap FireflyNumb", "wait 3");
-            Assert.Equal(25, Session.Player.xp);
+            Assert.False(Find("FireflyNumb").GetComponent<FireflyInteraction>().Valid);
+            Assert.True(Find("FireflyAngry").GetComponent<FireflyInteraction>().Valid);
         }
 
         [Fact]
