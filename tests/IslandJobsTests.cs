@@ -73,7 +73,9 @@ namespace Tests
             Session.Pool.CollectedRocks.Add(0);
             Session.Pool.PlacedCrystals.Add(0);
             Finish();
-            Run("click Back", "wait 3", "walk PoolEntrance");
+            Run("click Back", "wait 3");
+            Assert.Equal(Example.IslandScene.RockCount, Rock.TotalRockCount);
+            Run("walk PoolEntrance");
             Shows("Text LoadingText: Entering pool...");
             Run("wait 3");
             Assert.Equal("pool", EngineHost.ActiveSceneName);

@@ -59,6 +59,9 @@ namespace EvnoVia
 
 		void OnDestroy()
 		{
+			// Every rock leaves the total, so a reloaded scene counts its rocks afresh.
+			_TotalRockCount--;
+
 			// Only active rocks are still counted as remaining. CoCrack lowers the count before it
 			// deactivates the rock, so a cracked rock is never removed twice.
 			if (gameObject.activeSelf)
