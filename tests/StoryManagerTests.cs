@@ -14,7 +14,7 @@ namespace Tests
             ",Player,,Set $pick blue,Blue\n,Guide,,,You picked $pick.\n" +
             "Name,Guide,,\"Set $x 1,TextInput $name\",What is your name?\n,Guide,,,Hello $name\n" +
             "One,Guide,,Trigger Two,Go to two\nTwo,Guide,,,In two\n,Guide,,\"Set $done 1,End\",\n,Guide,,,Never\n" +
-            "Bye,Guide,,,Bye\n";
+            "Bye,Guide,,,Bye\nQuiet,Guide,,Set $q 1,\n";
 
         readonly List<string> Shown = new List<string>();
         StoryManager Manager;
@@ -72,7 +72,15 @@ namespace Tests
         public void StartsDuringEndCallbacksAreQueuedAndTheLastWins()
         {
             Play();
+            var quietStarts = 0;
+            Manager.OnConversationStart += c => Assert.InRange(quietStarts += Manager.LastConversationStarted == "Quiet" ? 1 : 0, 0, 1);
             Action queue = null;
+            queue = () => { Manager.OnConversationEnd -= queue; Manager.StartConversation("Quiet"); };
+            Manager.OnConversationEnd += queue;
+            Manager.StartConversation("Bye");
+            Manager.Continue();
+            Assert.Equal(1, quietStarts);
+            Shown.Clear();
             queue = () => { Manager.OnConversationEnd -= queue; Manager.StartConversation("One"); Manager.StartConversation("Ask"); };
             Manager.OnConversationEnd += queue;
             Manager.StartConversation("Bye");

@@ -413,8 +413,11 @@ namespace EvnoVia
 
                 if (!string.IsNullOrEmpty(_StartConversationAfterEndCallbacks))
                 {
-                    StartConversation(_StartConversationAfterEndCallbacks);
+                    // Cleared first, so a queued conversation that ends during its start is not
+                    // started again by its own end.
+                    var queued = _StartConversationAfterEndCallbacks;
                     _StartConversationAfterEndCallbacks = null;
+                    StartConversation(queued);
                 }
             }
         }
