@@ -59,10 +59,11 @@ public class StringTable
         var Cultures = CultureInfo.GetCultures(CultureTypes.AllCultures);
         // Application.systemLanguage gives an English language name such as French, which is
         // matched to a culture's EnglishName; its two-letter code is then turned into a specific
-        // culture such as fr-FR.
+        // culture such as fr-FR. A name that matches no culture, such as Unknown, gives the
+        // invariant culture.
         var Found = Cultures.FirstOrDefault(C => C.EnglishName.Equals(LanguageName, System.StringComparison.OrdinalIgnoreCase));
         
-        return CultureInfo.CreateSpecificCulture(Found.TwoLetterISOLanguageName);
+        return Found == null ? CultureInfo.InvariantCulture : CultureInfo.CreateSpecificCulture(Found.TwoLetterISOLanguageName);
     }
     #endregion
     #region Public methods

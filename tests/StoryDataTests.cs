@@ -25,6 +25,8 @@ namespace Tests
                 Assert.Contains("Error: Expected 'Character' column but got 'Who' instead.", Out);
                 Assert.Equal(new[] { "en-US", "fr-FR" }, story.StringTable.SupportedCultures.Select(c => c.Name));
                 Assert.Equal("Bonjour", story.StringTable["Hello"]);
+                CultureInfo.CurrentCulture = new CultureInfo("sw-KE");
+                Assert.Equal("Hello", Unpack(Heading + "A,Guide,,,Hello,Bonjour\n").StringTable["Hello"]);
             }
             finally
             {
