@@ -39,6 +39,7 @@ namespace Tests
             Assert.Null(Find("RockSpot1"));
             Assert.True(Vector3.Distance(camera.position, Find("Player").transform.position) < 15f);
             Give(ItemType.Hammer);
+            Session.Pool.PlacedCrystals.Add(Example.IslandScene.RockCount); // the SOS crystal
             Run("tap Rock2");
             Shows("Text Line: Place your crystal in the rock pool first.");
             Finish();

@@ -111,6 +111,12 @@ namespace Tests
             Run("click Continue", "wait 1");
             Assert.True(Find("CrystalSOS"));
             Shows("Button SOS: SOS");
+            Session.Pool.CollectedRocks.Add(2);
+            Run("click Back", "wait 3", "walk PoolEntrance", "wait 3");
+            Shows("Text Line: Your new crystal joins the pool.");
+            Finish();
+            Run("wait 1");
+            Assert.True(Find("Crystal3"));
         }
     
 

@@ -11,7 +11,7 @@ namespace EvnoVia
             base.Activate();
 
             bool hasHammer = _Rock.RockIndex == 0 || StoryManager.Instance.Inventory.Contains(ItemType.Hammer);
-            bool hasPlacedCrystals = ApplicationManager.Instance.PlayerSessionDAO.Pool.PlacedCrystals.Count >= ApplicationManager.Instance.PlayerSessionDAO.Pool.CollectedRocks.Count;
+            bool hasPlacedCrystals = ApplicationManager.Instance.PlayerSessionDAO.Pool.PlacedCrystals.IsSupersetOf(ApplicationManager.Instance.PlayerSessionDAO.Pool.CollectedRocks);
             bool hasListened = ApplicationManager.Instance.PlayerSessionDAO.Pool.PlayedClips.Count >= ApplicationManager.Instance.PlayerSessionDAO.Pool.PlacedCrystals.Count;
 
             if (hasHammer && hasPlacedCrystals && hasListened)

@@ -66,7 +66,7 @@ namespace EvnoVia.Pool
                 yield return new WaitForConversation();
                 PlaceNewCrystals();
             }
-            else if (DAO.CollectedRocks.Count > DAO.PlacedCrystals.Count)
+            else if (!DAO.PlacedCrystals.IsSupersetOf(DAO.CollectedRocks))
             {
                 Singleton<StoryManager>.Instance.StartConversation("Enter Pool (New Crystal)");
                 yield return new WaitForConversation();
