@@ -14,6 +14,7 @@ namespace Tests
         public void Job11_HoldMovesRelativeToTheCameraAndTouchActivates()
         {
             Island();
+            Time.fixedDeltaTime = 0.1f; // a physics step every third frame; touches are still read each frame
             var player = Find("Player");
             Run("hold 80 80 1");
             Assert.Equal(Vector3.zero, player.position);

@@ -43,8 +43,8 @@ public class ThirdPersonCharacter : MonoBehaviour
 		m_animator.SetFloat("ForwardVelocity", move.magnitude * _moveSpeed);
 		if (isMoving)
 		{
-			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(move), _turnSpeed * Time.fixedDeltaTime);
-			transform.position += move * _moveSpeed * Time.fixedDeltaTime;
+			transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(move), _turnSpeed * Time.deltaTime);
+			transform.position += move * _moveSpeed * Time.deltaTime;
 		}
 	}
 

@@ -32,7 +32,7 @@ public class ThirdPersonUserControl : MonoBehaviour
         }
     }
 
-    void FixedUpdate()
+    void Update()
     { 
         if (PlayerMovementController.movementMode == PlayerMovementController.MovementMode.Hold)
         {
