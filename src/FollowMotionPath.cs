@@ -1,7 +1,7 @@
 /*
  * Moves the object along motionPath at speed world units per second, tracking progress as a
  * fraction uv from 0 to 1. It faces along the path normal, reversed when speed is negative.
- * Looping wraps uv; otherwise the component disables itself after passing the end.
+ * Looping wraps uv; otherwise the component disables itself after passing either end.
  */
 using UnityEngine;
 
@@ -36,8 +36,8 @@ public class FollowMotionPath : MonoBehaviour
         }
         else
         {
-            // The object is still placed once with uv slightly above 1 before updates stop.
-            if (uv > 1)
+            // The object is still placed once with uv slightly past an end before updates stop.
+            if (uv > 1 || uv < 0)
             {
                 enabled = false;
             }

@@ -28,7 +28,7 @@ public class NPC : MonoBehaviour
 	public void LookAt(Vector3 position)
 	{
 		iTween.LookTo(this.gameObject, iTween.Hash(
-			"looktarget", Singleton<CharacterLookup>.Instance.Player.transform.position,
+			"looktarget", position,
 			"time", _lookAtAnimDuration,
 			"easetype", iTween.EaseType.linear,
 			"axis", "y"));
