@@ -73,7 +73,7 @@ namespace Tests
         {
             Play();
             var quietStarts = 0;
-            Manager.OnConversationStart += c => Assert.InRange(quietStarts += Manager.LastConversationStarted == "Quiet" ? 1 : 0, 0, 1);
+            Manager.OnConversationStart += c => { if (Manager.LastConversationStarted == "Quiet") Assert.Equal(1, ++quietStarts); };
             Action queue = null;
             queue = () => { Manager.OnConversationEnd -= queue; Manager.StartConversation("Quiet"); };
             Manager.OnConversationEnd += queue;
