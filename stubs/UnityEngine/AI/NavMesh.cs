@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, AI): a straight-line NavMeshAgent. There is no navigation mesh:
+// Stand-in for the Unity engine (AI): a straight-line NavMeshAgent. There is no navigation mesh:
 // the path is the straight line from the agent to its destination, followed at speed each frame.
 namespace UnityEngine.AI
 {

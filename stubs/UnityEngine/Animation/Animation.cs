@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, animation): the legacy Animation component. Nothing is posed; a
+// Stand-in for the Unity engine (animation): the legacy Animation component. Nothing is posed; a
 // playing state's time moves by speed * deltaTime each frame and stops at the clip's end (speed > 0) or
 // start (speed < 0); speed 0 keeps it playing, frozen.
 using System.Collections.Generic;

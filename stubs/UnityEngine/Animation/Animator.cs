@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, animation): Animator, its parameters, and a host-built controller
+// Stand-in for the Unity engine (animation): Animator, its parameters, and a host-built controller
 // standing in for the animator asset. Nothing is posed; states, their times, behaviours, events and a
 // forward root motion are what runs.
 //

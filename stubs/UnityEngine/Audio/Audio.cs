@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, audio): AudioClip and AudioSource. No sound is made; a playing
+// Stand-in for the Unity engine (audio): AudioClip and AudioSource. No sound is made; a playing
 // source's time runs with real (unscaled) frame time times pitch until the clip ends (or wraps, with loop).
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (part B): the host's input, screen and layer calls on EngineHost, and the
-// per-frame input and per-fixed-step trigger work that part A's frame loop calls.
+// Stand-in for the Unity engine (core): the host's input, screen and layer calls on EngineHost, and the
+// per-frame input and per-fixed-step trigger work that the frame loop in EngineHost.cs calls.
 namespace UnityEngine
 {
     public static partial class EngineHost

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, input): Input, Touch, KeyCode, Event. The host feeds it through
+// Stand-in for the Unity engine (input): Input, Touch, KeyCode, Event. The host feeds it through
 // EngineHost.TouchDown/TouchMove/TouchUp/KeyDown (Core/EngineHost.Input.cs); phases change once a frame.
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, maths): Color and Color32.
+// Stand-in for the Unity engine (maths): Color and Color32.
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, maths): Rect, Ray, RaycastHit, Bounds.
+// Stand-in for the Unity engine (maths): Rect, Ray, RaycastHit, Bounds.
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, maths): Mathf.
+// Stand-in for the Unity engine (maths): Mathf.
 using System;
 
 namespace UnityEngine

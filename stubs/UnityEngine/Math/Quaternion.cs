@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, maths): Quaternion (degrees; Euler applies Z, then X, then Y).
+// Stand-in for the Unity engine (maths): Quaternion (degrees; Euler applies Z, then X, then Y).
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, maths): Vector2.
+// Stand-in for the Unity engine (maths): Vector2.
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, maths): Vector3 and Vector4 (left-handed, y up).
+// Stand-in for the Unity engine (maths): Vector3 and Vector4 (left-handed, y up).
 using System;
 
 namespace UnityEngine

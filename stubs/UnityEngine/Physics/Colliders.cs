@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, physics): colliders and Rigidbody. Shapes are kept in the object's
+// Stand-in for the Unity engine (physics): colliders and Rigidbody. Shapes are kept in the object's
 // local space; World() gives the world shape (position, rotation and lossy scale of the transform).
 namespace UnityEngine
 {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, physics): Physics queries over the live colliders, LayerMask,
+// Stand-in for the Unity engine (physics): Physics queries over the live colliders, LayerMask,
 // and the trigger bookkeeping that EngineHost.PhysicsStep runs each fixed step.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, drawing): Camera (perspective projection only), Screen.
+// Stand-in for the Unity engine (drawing): Camera (perspective projection only), Screen.
 namespace UnityEngine
 {
     public class Camera : Behaviour

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, drawing): shaders, materials, textures, sprites, Graphics.Blit,
+// Stand-in for the Unity engine (drawing): shaders, materials, textures, sprites, Graphics.Blit,
 // SystemInfo, renderers. Nothing is drawn: materials keep the values set on them, textures keep pixels in
 // memory, and Graphics.Blit records each call in Graphics.Blits.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, drawing): ParticleSystem. No particles exist; it only keeps
+// Stand-in for the Unity engine (drawing): ParticleSystem. No particles exist; it only keeps
 // whether it plays and emits.
 namespace UnityEngine
 {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, drawing): Terrain and TerrainData with splat alphamaps that the
+// Stand-in for the Unity engine (drawing): Terrain and TerrainData with splat alphamaps that the
 // host sets: terrainData.alphamapResolution = n; terrainData.terrainLayers = new TerrainLayer[k];
 // terrainData.SetAlphamaps(0, 0, weights[n, n, k]) (weights[y, x, layer], as Unity; without terrainLayers the
 // map's k defines the layers).

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (part B, services): Analytics prints each event; RemoteSettings reads
+// Stand-in for the Unity engine (services): Analytics prints each event; RemoteSettings reads
 // remote-settings.json (a JSON object of name: value) in Application.persistentDataPath on every Get, and
 // raises Updated on the first frame after a handler is added, and at once on ForceUpdate. Handlers whose
 // target object was destroyed are dropped.
