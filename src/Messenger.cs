@@ -44,7 +44,7 @@ public static class Messenger<T, U, W>
     {
         // Invoke does nothing for an event with no listeners or when the stored delegate has
         // another type.
-        if (eventTable.TryGetValue(eventType, out var Delegate) && Delegate is Callback<T, U, W> callback)
+        if (eventTable.TryGetValue(eventType, out var stored) && stored is Callback<T, U, W> callback)
         {
             callback(arg1, arg2, arg3);
         }
@@ -87,7 +87,7 @@ public static class Messenger
 
     public static void Invoke(string eventType)
     {
-        if (eventTable.TryGetValue(eventType, out var Delegate) && Delegate is Callback callback)
+        if (eventTable.TryGetValue(eventType, out var stored) && stored is Callback callback)
         {
             callback();
         }
@@ -129,7 +129,7 @@ public static class Messenger<T, U>
 
     public static void Invoke(string eventType, T arg1, U arg2)
     {
-        if (eventTable.TryGetValue(eventType, out var Delegate) && Delegate is Callback<T, U> callback)
+        if (eventTable.TryGetValue(eventType, out var stored) && stored is Callback<T, U> callback)
         {
             callback(arg1, arg2);
         }

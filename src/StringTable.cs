@@ -27,23 +27,23 @@ public class StringTable
     /// <summary>
     /// Index into SupportedCultures and into each Text list; 0 is also the fallback.
     /// </summary>
-    int _ActiveCulture;
+    int _ActiveCultureIndex;
 
     /// <summary>
     /// The culture that this table will use when localising text.
     /// </summary>
     public CultureInfo ActiveCulture
     {
-        get { return SupportedCultures[_ActiveCulture]; }
+        get { return SupportedCultures[_ActiveCultureIndex]; }
         set
         {
             // Matching is by CultureInfo equality, so the system's fr-FR does not match a heading
             // of plain fr.
-            _ActiveCulture = SupportedCultures.IndexOf(value);
-            if (_ActiveCulture == -1)
+            _ActiveCultureIndex = SupportedCultures.IndexOf(value);
+            if (_ActiveCultureIndex == -1)
             {
                 UnityEngine.Debug.LogError("Missing culture: " + value);
-                _ActiveCulture = 0;
+                _ActiveCultureIndex = 0;
             }
         }
     }
@@ -82,12 +82,12 @@ public class StringTable
             List<string> keyValue;
             if (Text.TryGetValue (key, out keyValue)) 
             {
-                output = keyValue [_ActiveCulture];
+                output = keyValue [_ActiveCultureIndex];
             }
             else if (Text.TryGetValue (key.Trim(), out keyValue)) 
             {
                 // Retried with the surrounding whitespace removed from the key.
-                output = keyValue [_ActiveCulture];
+                output = keyValue [_ActiveCultureIndex];
             } 
             else 
             {

@@ -169,7 +169,7 @@ namespace EvnoVia
                     toggle.gameObject.SetActive(true);
 					toggle.GetComponentInChildren<Text>().text = words[i];
 					toggle.isOn = _Result.Words.Contains(words[i]);
-					UpdateWorldToggle(toggle);
+					UpdateWordToggle(toggle);
 				}
                 else
 				{
@@ -183,18 +183,18 @@ namespace EvnoVia
 		{
 			for (int i = 0; i < _WordToggles.childCount; i++)
 			{
-				var Toggle = _WordToggles.GetChild(i).GetComponent<Toggle>();
-				Toggle.onValueChanged.AddListener(_ => SelectWord(Toggle));
+				var toggle = _WordToggles.GetChild(i).GetComponent<Toggle>();
+				toggle.onValueChanged.AddListener(_ => SelectWord(toggle));
 			}
 
 			for (int i = 0; i < _OkaynessToggles.childCount; i++)
 			{
-				var ToggleGrapic = _OkaynessToggles.GetChild(i).GetComponent<Toggle>();
+				var toggle = _OkaynessToggles.GetChild(i).GetComponent<Toggle>();
 				int ToggleIndex = i;
-				ToggleGrapic.onValueChanged.AddListener(_ => UpdateOkayness(ToggleIndex));
-				if (ToggleGrapic.isOn)
+				toggle.onValueChanged.AddListener(_ => UpdateOkayness(ToggleIndex));
+				if (toggle.isOn)
 				{
-					_DefaultOkaynessToggle = ToggleGrapic;
+					_DefaultOkaynessToggle = toggle;
 				}
 			}
 
@@ -273,7 +273,7 @@ namespace EvnoVia
 			{
 				_Result.Words.Remove(text.text);
 			}
-			UpdateWorldToggle(toggle);
+			UpdateWordToggle(toggle);
 			_ContinueButton.interactable = _Result.Words.Count > 0;
 		}
 
@@ -296,7 +296,7 @@ namespace EvnoVia
 			return -1;
 		}
 
-		private void UpdateWorldToggle(Toggle toggle)
+		private void UpdateWordToggle(Toggle toggle)
 		{
 			toggle.GetComponent<Graphic>().CrossFadeAlpha(toggle.isOn ? 0.5f : 1, 0.5f, true);
 		}

@@ -20,7 +20,7 @@ namespace EvnoVia
         public static bool HandleEscapeKeyUp()
         {
             if (Event.current.rawType == EventType.KeyUp && Event.current.keyCode == KeyCode.Escape &&
-                !ShouldHandleEscapeKeyUpAndReset())
+                !WasEscapeActionHandledAndReset())
             {
                 return true;
             }
@@ -34,7 +34,7 @@ namespace EvnoVia
             Event.current.Use();
         }
 
-        private static bool ShouldHandleEscapeKeyUpAndReset()
+        private static bool WasEscapeActionHandledAndReset()
         {
             var result = EscapeActionHandled;
             EscapeActionHandled = false;

@@ -111,16 +111,16 @@ namespace EvnoVia {
 					int yTo = (int)Mathf.Min( Mathf.Ceil( u.y + ratio.y * 0.5f ), sourceSize.y );
 
 					Color resultColor = new Color();
-					float resultAlpha = 0f;
+					float pixelCount = 0f;
 					for ( int tmp_y = yFrom; tmp_y < yTo; tmp_y++ ) {
 						for ( int tmp_x = xFrom; tmp_x < xTo; tmp_x++ ) {
 							resultColor += texColors[(int)(tmp_y * sourceSize.x + tmp_x)];
-							resultAlpha += 1f;
+							pixelCount += 1f;
 						}
 					}
 
 					// Dividing by the pixel count averages all four channels, alpha included.
-					colors[i] = resultColor / resultAlpha;
+					colors[i] = resultColor / pixelCount;
 				}
 			}
 

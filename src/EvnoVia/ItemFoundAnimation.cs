@@ -22,7 +22,7 @@ namespace EvnoVia
 
 		#region public methods
 
-		public void OnItemFoundCb( Vector3 mapPosition, ItemType itemType  )
+		public void OnItemFoundCb( Vector3 worldPosition, ItemType itemType  )
 		{
 			// Get the icon from the list base on the item type.
 			if( ! m_itemTypeToSprite.ContainsKey( itemType ) ) return;
@@ -37,7 +37,7 @@ namespace EvnoVia
 			_itemImage.gameObject.SetActive( true );
 
 			// Set the anchored position
-			_itemImage.GetComponent<RectTransform>().anchoredPosition = GenericUtils.WorldToCanvasPosition( mapPosition, _canvasRectTransform );
+			_itemImage.GetComponent<RectTransform>().anchoredPosition = GenericUtils.WorldToCanvasPosition( worldPosition, _canvasRectTransform );
 
 			// Start animation that places this icon in the backpack icon.
 			StartCoroutine( UpdateAnimation() );

@@ -88,9 +88,9 @@ namespace EvnoVia
 
 		#region public methods
 
-		public void SetupAsMissionObjective( string mission, MissionObjective objective )
+		public void SetupAsMissionObjective( string missionName, MissionObjective objective )
 		{
-			_Name = mission;
+			_Name = missionName;
 			_Description = objective.Description;
 			_LocationWP = objective.Target.transform;
 

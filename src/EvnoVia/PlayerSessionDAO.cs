@@ -62,14 +62,14 @@ namespace EvnoVia
                 var dataJson = LoadFromDisk();
                 // The JSON is parsed into a separate instance and its parts are copied over, so
                 // this object stays the one that other code holds.
-                var player = JsonConvert.DeserializeObject<PlayerSessionDAO>(dataJson);
-                Player = player.Player;
-                Story = player.Story;
-                Pool = player.Pool;
-                Quest = player.Quest;
-                Map = player.Map;
-                EmotionalCheckIn = player.EmotionalCheckIn;
-                Notifications = player.Notifications;
+                var loaded = JsonConvert.DeserializeObject<PlayerSessionDAO>(dataJson);
+                Player = loaded.Player;
+                Story = loaded.Story;
+                Pool = loaded.Pool;
+                Quest = loaded.Quest;
+                Map = loaded.Map;
+                EmotionalCheckIn = loaded.EmotionalCheckIn;
+                Notifications = loaded.Notifications;
             }
             else
             {

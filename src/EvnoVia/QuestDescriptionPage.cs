@@ -30,9 +30,9 @@ namespace EvnoVia
 
         private void InitInternal(QuestPath questPath,  int questIndex, bool questActive, string playerNotes)
         {
-            bool isRowA = questPath == QuestPath.C;
+            bool isAlivePath = questPath == QuestPath.C;
 
-            string questTitle = isRowA ? ApplicationManager.Instance.AliveQuestIndexDAO.QuestList[questIndex] : ApplicationManager.Instance.DeadQuestIndexDAO.QuestList[questIndex];
+            string questTitle = isAlivePath ? ApplicationManager.Instance.AliveQuestIndexDAO.QuestList[questIndex] : ApplicationManager.Instance.DeadQuestIndexDAO.QuestList[questIndex];
             string questDescription = StoryManager.Instance.Quests.GetQuestDescriptionText(questPath, questIndex);
 
             _QuestTitleText.text = questTitle.Replace("$lovedone", StoryManager.DAO.variables["$lovedone"]);

@@ -10,8 +10,8 @@ namespace EvnoVia
 
         public void Init(QuestPath questPath, int questIndex, bool questActive)
         {
-            bool isRowA = questPath == QuestPath.C;
-            string questTitle = isRowA ? ApplicationManager.Instance.AliveQuestIndexDAO.QuestList[questIndex] : ApplicationManager.Instance.DeadQuestIndexDAO.QuestList[questIndex];
+            bool isAlivePath = questPath == QuestPath.C;
+            string questTitle = isAlivePath ? ApplicationManager.Instance.AliveQuestIndexDAO.QuestList[questIndex] : ApplicationManager.Instance.DeadQuestIndexDAO.QuestList[questIndex];
 
             _titleText.text = questTitle.Replace("$lovedone", StoryManager.DAO.variables["$lovedone"]);
             _completeText.gameObject.SetActive(!questActive);

@@ -323,7 +323,7 @@ namespace EvnoVia
             DAO.variables["$CompletedQuestCount"] = QuestManager.DAO.completedQuests.Count.ToString();
 
             // Plays the line held back by a LoadLevel action once any scene finishes loading.
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (Scene, Mode) => SceneLoaded();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => SceneLoaded();
             // After each scene unload, handlers listed by GetNullTargets are removed from the four
             // events.
             SceneManager.sceneUnloaded += _ => CleanEvents();

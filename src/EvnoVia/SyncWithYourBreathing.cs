@@ -211,9 +211,9 @@ namespace EvnoVia
 
 
 			// True when the player's touch state matches what this cycle expects.
-			var Hold = _Held == IsHoldCycle;
+			var matchesCycle = _Held == IsHoldCycle;
 
-			if (Hold)
+			if (matchesCycle)
 			{
 				_CycleTime += Time.deltaTime;
 

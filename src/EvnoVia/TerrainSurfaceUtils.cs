@@ -27,11 +27,11 @@ namespace EvnoVia
             // calculate position on the terrain
 
             // get the position of the terrain gameobject
-            Vector3 tLocalPos = t.transform.position;
+            Vector3 terrainPos = t.transform.position;
 
             // calculate the position relative to the terrain
-            worldPos.x -= tLocalPos.x;
-            worldPos.z -= tLocalPos.z;
+            worldPos.x -= terrainPos.x;
+            worldPos.z -= terrainPos.z;
 
             // calculate which splat pt the player is over
             int mapX = (int)((worldPos.x / tData.size.x) * tData.alphamapWidth);

@@ -72,12 +72,12 @@ public class ThirdPersonUserControl : MonoBehaviour
                     {
                         if (!m_touchStartedOnUI)
                         {
-                            Vector2 centerOrig = Camera.main.WorldToScreenPoint(transform.position);
-                            Vector2 centerValue = touchInput.Position - centerOrig;
-                            centerValue.x = Mathf.Clamp(centerValue.x, -_inputMaxDistance, _inputMaxDistance);
-                            centerValue.y = Mathf.Clamp(centerValue.y, -_inputMaxDistance, _inputMaxDistance);
-                            h = centerValue.x / _inputMaxDistance;
-                            v = centerValue.y / _inputMaxDistance;
+                            Vector2 playerScreenPosition = Camera.main.WorldToScreenPoint(transform.position);
+                            Vector2 touchOffset = touchInput.Position - playerScreenPosition;
+                            touchOffset.x = Mathf.Clamp(touchOffset.x, -_inputMaxDistance, _inputMaxDistance);
+                            touchOffset.y = Mathf.Clamp(touchOffset.y, -_inputMaxDistance, _inputMaxDistance);
+                            h = touchOffset.x / _inputMaxDistance;
+                            v = touchOffset.y / _inputMaxDistance;
                         }
                     }
                 }

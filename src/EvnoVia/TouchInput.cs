@@ -23,10 +23,10 @@ namespace EvnoVia {
                 return false;
             }
 
-            PointerEventData toucheventData = new PointerEventData( EventSystem.current );
-            toucheventData.position = position;
+            PointerEventData eventData = new PointerEventData( EventSystem.current );
+            eventData.position = position;
             List<RaycastResult> raycastResultList = new List<RaycastResult>();
-            EventSystem.current.RaycastAll( toucheventData, raycastResultList );
+            EventSystem.current.RaycastAll( eventData, raycastResultList );
 
             return (raycastResultList.Count > 0);
         }
