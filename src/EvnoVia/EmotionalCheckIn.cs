@@ -224,12 +224,10 @@ namespace EvnoVia
 			bool beenGivenQuest = QuestManager.DAO.activeQuests.Any() || QuestManager.DAO.completedQuests.Any();
 			//only do check-ins after the player is given their first quest, or new quests
 
-			string hasPlayedAStoryStr = string.Empty;
-			bool hasPlayedAStory = StoryManager.DAO.variables.TryGetValue("$HasPlayedAnyStory", out hasPlayedAStoryStr) && hasPlayedAStoryStr == "1";
+			bool hasPlayedAStory = StoryManager.DAO.variables.TryGetValue("$HasPlayedAnyStory", out string hasPlayedAStoryStr) && hasPlayedAStoryStr == "1";
 
 			//checking if the player has already been given their first emotional check-in
-			string hasEverCheckedInStr = string.Empty;
-			bool hasEverCheckedIn = StoryManager.DAO.variables.TryGetValue("$HasSeenEmotionalCheckin", out hasEverCheckedInStr) && hasEverCheckedInStr == "1";
+			bool hasEverCheckedIn = StoryManager.DAO.variables.TryGetValue("$HasSeenEmotionalCheckin", out string hasEverCheckedInStr) && hasEverCheckedInStr == "1";
 			
 			bool timeForFirstCheckin = hasPlayedAStory && beenGivenQuest && !hasEverCheckedIn;
 
@@ -387,8 +385,7 @@ namespace EvnoVia
 		private void SaveResults()
 		{
 			DAO.checkInHistory.Add(_Result);
-			Dictionary<string, object> param;
-            param = new Dictionary<string, object>()
+            var param = new Dictionary<string, object>()
             {
                 { "Words", string.Join(",", _Result.Words.ToArray()) },
                 { "Okayness", _Result.Okayness }

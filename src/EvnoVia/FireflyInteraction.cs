@@ -15,7 +15,7 @@ namespace EvnoVia
         {
             base.Activate();
 
-            if (StoryManager.Instance.Inventory.Contains(ItemType.Net) == true)
+            if (StoryManager.Instance.Inventory.Contains(ItemType.Net))
             {
                 _Firefly.Catch();
                 SetInteractionEnabled(false);

@@ -47,7 +47,7 @@ namespace EvnoVia
 		protected virtual void OnTriggerEnter(Collider coll) {
 			if (coll.gameObject.layer == LayerMask.NameToLayer ("Player")) {
                 if (_interactiveElementType == interactive_element_type.INTERACTIVE_ELEMENT_EXTERNAL) {
-                    m_interactiveElement = (GameObject)Instantiate (_interactiveElement);
+                    m_interactiveElement = Instantiate (_interactiveElement);
                     // Passing false keeps the prefab's local transform, so the scale read next is
                     // the prefab's own.
                     m_interactiveElement.transform.SetParent (transform, false);

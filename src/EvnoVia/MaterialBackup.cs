@@ -19,8 +19,7 @@ namespace EvnoVia {
 		}
 
 		void Awake() {
-			Material[] materials = GetComponent<MeshRenderer>().materials;
-            m_materialList = new List<Material>( materials );
+            m_materialList = new List<Material>( GetComponent<MeshRenderer>().materials );
 		}
 	}
 }

@@ -62,7 +62,7 @@ namespace EvnoVia
             {
                 StoryManager.Instance.StartConversation("First Bottle");
             }
-            else if(IsLastBottle() == true)
+            else if(IsLastBottle())
             {
                 StoryManager.Instance.StartConversation("Last Bottle");
             }

@@ -10,7 +10,7 @@ namespace EvnoVia
         {
             base.Activate();
 
-            if (StoryManager.Instance.Inventory.Contains(ItemType.FishingRod) == true)
+            if (StoryManager.Instance.Inventory.Contains(ItemType.FishingRod))
             {
                 _Bottle.Catch();
                 SetInteractionEnabled(false);

@@ -95,8 +95,7 @@ public class Oracle : NPC
 					firefly.ForceCatch();
 				}
 
-				var item = GenericUtils.ParseEnum<ItemType>("Candle", true);
-				Singleton<StoryManager>.Instance.Inventory.Add(item);
+				Singleton<StoryManager>.Instance.Inventory.Add(GenericUtils.ParseEnum<ItemType>("Candle", true));
 			}
 
 			if (Cheats.ForceTools)

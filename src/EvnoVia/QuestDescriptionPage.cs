@@ -60,7 +60,7 @@ namespace EvnoVia
         {
             YesNoPopup.Instance.Show("Complete Quest", "This will complete the quest. Are you happy with what you have written?", (bool Result) => 
             {
-                if (Result == true)
+                if (Result)
                 {
                     XpRewardFactory.Instance.Create(ApplicationManager.Instance.GameConfigDAO.Xp.Rewards.completeQuest, CharacterLookup.Instance.Player.transform.position);
                     _ActiveQuest.PlayerNotes = _NotesInputField.text;
@@ -74,7 +74,7 @@ namespace EvnoVia
         {
             YesNoPopup.Instance.Show("Ignore Quest", "Are you sure you want to ignore this quest? It will be removed from your Quest Log.", (bool Result) =>
             {
-                if (Result == true)
+                if (Result)
                 {
                     _ActiveQuest.PlayerNotes = _NotesInputField.text;
                     StoryManager.Instance.Quests.AbortQuest(_ActiveQuest);

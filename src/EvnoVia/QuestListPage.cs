@@ -32,7 +32,7 @@ namespace EvnoVia
                     PlayerSessionDAO.CompletedQuestDAO quest = QuestManager.DAO.completedQuests[i - QuestManager.DAO.activeQuests.Count];
 
                     //Hide the item for aborted quests
-                    if (quest.Aborted == true)
+                    if (quest.Aborted)
                     {
                         item.gameObject.SetActive(false);
                     }

@@ -115,7 +115,7 @@ namespace EvnoVia
 			yield return new WaitForSeconds(1.5f);
 			VfxFactory.CreateVfx(VfxFactory.vfx_id_type.VFX_ID_SMOKE_PUFFS_ALT, GemEndPosition);
 			iTween.ScaleTo(_Rock, iTween.Hash("name", UnityEngine.Random.Range(0, int.MaxValue).ToString(), "scale", Vector3.zero, "easetype", iTween.EaseType.easeInBack, "time", 0.35f));
-			_Gem.gameObject.SetActive(true);
+			_Gem.SetActive(true);
 			AudioController.Play("sfx_rock_break");
 			// Waits for the tool animation to finish before controls are disabled and the gem
 			// rises.

@@ -275,8 +275,7 @@ namespace EvnoVia
         {
             // MasterText is the key into the string table, so the text is localised for the active
             // culture before variables are filled in.
-            string outputText = Story.StringTable[masterText];
-            return ReplaceVariables(outputText);
+            return ReplaceVariables(Story.StringTable[masterText]);
         }
         
         #region Initialization and tear-down

@@ -62,7 +62,7 @@ public class ThirdPersonUserControl : MonoBehaviour
                     Physics.Raycast(Camera.main.ScreenPointToRay(touchInput.Position), out hit, Mathf.Infinity, LayerMask.GetMask("InteractiveElement"));
                     if (hit.collider != null && touchInput.State == TouchState.Began)
                     {
-                        var interaction = (hit.collider).gameObject.GetComponent<Interaction>();
+                        var interaction = hit.collider.gameObject.GetComponent<Interaction>();
                         if (interaction.Valid)
                         {
                             interaction.Activate();

@@ -68,7 +68,7 @@ namespace EvnoVia
             if (Time.timeScale <= 0.0f)
                 return;
 
-            if (IsFilling == true)
+            if (IsFilling)
             {
                 GameConfigDAO.XpLevel level = ConfigDAO.Levels[PlayerDAO.level];
 
@@ -91,7 +91,7 @@ namespace EvnoVia
                 }
                 else
                 {
-                    SetFillAmount(_FillAnimXp / (float)maxXp);
+                    SetFillAmount(_FillAnimXp / maxXp);
                 }
             }
         }
@@ -113,7 +113,7 @@ namespace EvnoVia
                 SetFillAmount(1.0f);
             }
 
-            _FillAnimXp = (float)PlayerDAO.xp;
+            _FillAnimXp = PlayerDAO.xp;
         }
 
         private void SetFillAmount(float fill)

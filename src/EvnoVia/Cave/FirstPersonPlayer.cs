@@ -103,10 +103,7 @@ namespace EvnoVia.Cave
                 Camera.main.ScreenPointToRay(touchPosition),
                 out var HitInfo,
                 float.PositiveInfinity,
-                LayerMask.GetMask(new string[]
-                {
-                    "InteractiveElement"
-                })
+                LayerMask.GetMask("InteractiveElement")
             );
 
             // Unity's implicit bool conversion on the collider is true only when the raycast hit
