@@ -31,7 +31,7 @@ namespace EvnoVia
 			_itemImage.sprite = m_itemTypeToSprite[itemType];
 
 			// Set starting scale values for animation to 0
-			_itemImage.rectTransform.localScale = new Vector3( 0.0F, 0.0F, 0.0F );
+			_itemImage.rectTransform.localScale = Vector3.zero;
 
 			// Activate the game object so it ticks and moves.
 			_itemImage.gameObject.SetActive( true );
