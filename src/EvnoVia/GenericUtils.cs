@@ -95,10 +95,12 @@ namespace EvnoVia {
 					// parts of the source position.
 					float xFrac = u.x - Mathf.Floor( u.x );
 					float yFrac = u.y - Mathf.Floor( u.y );
+					float xCeil = Mathf.Min( Mathf.Ceil( u.x ), sourceSize.x - 1 );
+					float yCeil = Mathf.Min( Mathf.Ceil( u.y ), sourceSize.y - 1 );
 					int pixel00 = (int)(Mathf.Floor( u.y ) * sourceSize.x + Mathf.Floor( u.x ));
-					int pixel10 = (int)(Mathf.Floor( u.y ) * sourceSize.x + Mathf.Min( Mathf.Ceil( u.x ), sourceSize.x - 1 ));
-					int pixel01 = (int)(Mathf.Min( Mathf.Ceil( u.y ), sourceSize.y - 1 ) * sourceSize.x + Mathf.Floor( u.x ));
-					int pixel11 = (int)(Mathf.Min( Mathf.Ceil( u.y ), sourceSize.y - 1 ) * sourceSize.x + Mathf.Min( Mathf.Ceil( u.x ), sourceSize.x - 1 ));
+					int pixel10 = (int)(Mathf.Floor( u.y ) * sourceSize.x + xCeil);
+					int pixel01 = (int)(yCeil * sourceSize.x + Mathf.Floor( u.x ));
+					int pixel11 = (int)(yCeil * sourceSize.x + xCeil);
 					colors[i] = Color.Lerp( Color.Lerp( texColors[pixel00], texColors[pixel10], xFrac ), Color.Lerp( texColors[pixel01], texColors[pixel11], xFrac ), yFrac );
 
 				} else if ( pFilterMode == image_filter_type.IMAGE_FILTER_AVERAGE ) {
